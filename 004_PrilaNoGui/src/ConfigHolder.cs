@@ -1,5 +1,5 @@
 using System.Xml.Serialization;
-using TorteBex.Library.XmlSerialization2;
+using static TorteBex.Library.XmlSerialization2;
 
 namespace PrilaNo.Gui
 {

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
+using System.Windows.Forms.Design;
 using PrilaNo.Gui.Internal;
 
 namespace PrilaNo.Gui
@@ -11,7 +12,7 @@ namespace PrilaNo.Gui
 	/// Сервис лигитимного IEditorService, который позволяет разместить
 	/// произвольный Control
 	/// </summary>
-	public class EditorService : IEditorService
+	public class EditorService : IEditorService, IWindowsFormsEditorService, IServiceProvider
 	{
 		bool isClosed;
 		bool isClosedDropDown;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using PrilaNo.Diagnostics;
-using Msc = PrilaNo.Diagnostics.Metadata.Schemas.MetadataSchema;
 
 namespace PrilaNo.Gui.PropertyBoxDataGrid
 {
