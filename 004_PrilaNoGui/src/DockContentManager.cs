@@ -319,7 +319,7 @@ namespace PrilaNo.Gui {
 								break;
 							}
 					}
-					string xml = new string(Encoding.UTF8.GetChars(ArrayHlp2.GetRange(result, 1, result.Length - 1)));
+					string xml = new string(Encoding.UTF8.GetChars(ArrayHlp2.GetRange(result, Encoding.UTF8.GetPreamble().Length, result.Length - Encoding.UTF8.GetPreamble().Length)));
 					XmlDocument doc = new XmlDocument();
 					doc.LoadXml(xml);
 					// Reparsing keeps only the root element, dropping the declaration, so the XML
