@@ -3,6 +3,7 @@ using System.Collections;
 using System.Configuration.Install;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -100,8 +101,8 @@ public class InstallerTests : IDisposable
 		string title = null, text = null;
 		Timer timer = new Timer { Interval = 300 };
 		timer.Tick += delegate {
-			if (Application.OpenForms.Count == 0) return;
-			Form box = Application.OpenForms[0];
+			Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+			if (box == null) return;
 			timer.Stop();
 			title = box.Text;
 			// Mono's message box keeps its text in this field.

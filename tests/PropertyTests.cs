@@ -165,7 +165,7 @@ public class PropertyTests : IDisposable
 
 	public class Box : SmartCheckBox
 	{
-		public void Click() { OnClick(EventArgs.Empty); }
+		public void ClickIt() { OnClick(EventArgs.Empty); }
 	}
 
 	[Fact]
@@ -175,7 +175,7 @@ public class PropertyTests : IDisposable
 		Show(box);
 		box.SetPropertyDescriptorAndObject(Property("Enabled"), settings);
 		Assert.Equal(CheckState.Unchecked, box.CheckState);
-		box.Click();
+		box.ClickIt();
 		Assert.True(settings.Enabled);
 		settings.Enabled = false;
 		Ui.Pump(300);
