@@ -3,13 +3,36 @@
 using System.Collections;
 using MasterOpc.Engine;
 using System.Windows.Forms;
-using MasterOpc.Engine.Resources;
-using MasterOpc.Configurator.Resources;
 
 #endregion
 
 namespace MasterOpc.Configurator.GUI
 {
+    /// <summary>
+    /// One menu item per scheme header of the library; choosing one hands its header to the editor.
+    /// </summary>
+    public abstract class LibraryMenuItemsCollection : ReadOnlyCollectionBase
+    {
+        protected IDesignCore core;
+        protected DesignSchemeEditor editor;
+
+        protected LibraryMenuItemsCollection(IDesignCore core, DesignSchemeEditor editor) {
+            this.core = core;
+            this.editor = editor;
+            foreach (object header in GetSchemeLibraryHeaders()) {
+                MenuItem item = new MenuItem(header.ToString());
+                item.Click += delegate { this.editor.InsertScheme(header); };
+                InnerList.Add(item);
+            }
+        }
+
+        protected abstract ICollection GetSchemeLibraryHeaders();
+
+        public MenuItem this[int index] {
+            get { return (MenuItem)InnerList[index]; }
+        }
+    }
+
     public class DriverLibraryMenuItemsCollection : LibraryMenuItemsCollection
     {
         public DriverLibraryMenuItemsCollection(IDesignCore core, DesignSchemeEditor editor) : base(core, editor) {

@@ -12,6 +12,7 @@ namespace PrilaNo.Gui {
 			get { return innerControl; }
 			set {
 				innerControl = value;
+				Text = value.Text;
 				value.Dock = DockStyle.Fill;
 				Controls.Add(value);
 			}
