@@ -163,6 +163,16 @@ public class PropertyTests : IDisposable
 		Assert.Equal("123000", label.Controls[0].Text);
 	}
 
+	[Fact]
+	public void FixRound_keeps_significant_digits_of_negative_and_tiny_values()
+	{
+		Assert.Equal(-3.14, RoundHlp.FixRound(-3.14159, 3));
+		Assert.Equal(-123000, RoundHlp.FixRound(-123456, 3));
+		Assert.Equal(0.00123, RoundHlp.FixRound(0.0012345, 3));
+		Assert.Equal(0, RoundHlp.FixRound(0, 3));
+		Assert.Equal(0, RoundHlp.FixRound(5e-9, 3));
+	}
+
 	public class Box : SmartCheckBox
 	{
 		public void ClickIt() { OnClick(EventArgs.Empty); }
