@@ -262,11 +262,12 @@ public class GridTests : IDisposable
 	public void J25_DataGridExport_writes_text_HTML_and_Excel()
 	{
 		Getter<Color?, object> back = row => ((Order)row).Count > 1 ? Color.Yellow : (Color?)null;
+		Getter<Color, object> fore = row => Color.FromArgb(255, 240, 200);
 		IGridColumn[] columns = {
 			new SimpleNumberColumn("№"),
 			ColumnBinder.GetColumn(typeof(Order), "Product"),
 			ColumnBinder.GetColumn(typeof(Order), "Price"),
-			new SimpleColumn<Order>("Цвет", o => o.Count, new ColumnExtensionAttribute("CellsBackColor", back), new ColumnExtensionAttribute("Alignment", DataGridViewContentAlignment.TopCenter)),
+			new SimpleColumn<Order>("Цвет", o => o.Count, new ColumnExtensionAttribute("CellsBackColor", back), new ColumnExtensionAttribute("CellsFontColor", fore), new ColumnExtensionAttribute("Alignment", DataGridViewContentAlignment.TopCenter)),
 			new SimpleImageColumn<Order>("Значок", o => o.Count > 1 ? new Bitmap(2, 2) : null),
 		};
 		orders[0].Product = "";
@@ -280,20 +281,23 @@ public class GridTests : IDisposable
 			DataGridExport.ExportToHTML(file, HtmlFontSize.large, "Заказы", columns, orders);
 			string html = File.ReadAllText(file);
 			Assert.Contains("<title>Заказы</title>", html);
-			Assert.Contains("font-size:large", html);
+			Assert.Contains("<table style=\"font-size:large;border-collapse:collapse\"", html);
 			Assert.Contains("<td>Товар</td>", html);
 			Assert.Contains("<td valign=\"middle\" align=\"right\">2.25</td>", html.Replace("2,25", "2.25"));
 			Assert.Contains("<td>&nbsp;</td>", html);
-			Assert.Contains("<td valign=\"top\" align=\"center\" style=\"background-color:Yellow\">3</td>", html);
+			Assert.Contains("<td valign=\"top\" align=\"center\" style=\"background-color:Yellow;color:#FFF0C8\">3</td>", html);
 			Assert.Contains("data:image/png;base64,", html);
 
 			DataGridExport.ExportToHTML(file, 12, "", columns, orders);
-			Assert.Contains("font-size=12", File.ReadAllText(file));
+			Assert.Contains("font-size:12pt;", File.ReadAllText(file));
 
 			DataGridExport.ExportToExcelML(file, "Заказы", columns, orders);
 			string excel = File.ReadAllText(file);
 			Assert.Contains("urn:schemas-microsoft-com:office:excel", excel);
-			Assert.Contains("font-size=14", excel);
+			Assert.Contains("font-size:14pt;", excel);
+			// The conditional comment closes before the table.
+			Assert.InRange(excel.IndexOf("<!--[if gte mso 9]>"), 0, excel.IndexOf("<![endif]-->"));
+			Assert.InRange(excel.IndexOf("<![endif]-->"), 0, excel.IndexOf("<table"));
 		} finally {
 			File.Delete(file);
 		}

@@ -112,6 +112,12 @@ public class LegacyGridTests : IDisposable
 		other.Checked = false;
 		grid.CurrentCell = new DataGridCell(0, 1);
 		Assert.Equal(DBNull.Value, orders.Rows[1]["Shipped"]);
+
+		// A DBNull cell opens an unchecked picker, and cancelling leaves it DBNull.
+		grid.CurrentCell = new DataGridCell(1, 1);
+		Assert.False(other.Checked);
+		grid.EndEdit(past, 1, true);
+		Assert.Equal(DBNull.Value, orders.Rows[1]["Shipped"]);
 	}
 
 	public class ColouredColumn : ColouredColumnStyle

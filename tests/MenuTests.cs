@@ -120,7 +120,8 @@ public class MenuTests
 		ToolStripItem[] items = new ToolStripProvider(Items(
 			new ActiveActionItem(doc, "Save"),
 			new ActiveActionItem(doc, "Print"),
-			new ActionItem("-")), images).StripItems;
+			new ActionItem("-"),
+			new GroupActionItem("Файл", new IActionItem[] { new ActiveActionItem(doc, "Print") })), images).StripItems;
 
 		Assert.Same(images["Save"].Image, items[0].Image);
 		Assert.True(string.IsNullOrEmpty(items[0].Text));
@@ -128,6 +129,7 @@ public class MenuTests
 		Assert.Equal("Печать", items[1].Text);
 		Assert.Equal("Печать", items[1].ToolTipText);
 		Assert.IsType<ToolStripSeparator>(items[2]);
+		Assert.Equal("Файл", items[3].Text);
 		items[0].PerformClick();
 		Assert.Equal(new[] { "Save" }, doc.Ran);
 	}

@@ -34,6 +34,12 @@ public class ToolbarTests
 		Assert.False(buttons[2].Enabled);
 		ToolProvider.ToolBarButtonClick(new ToolBarButtonClickEventArgs(buttons[0]));
 		Assert.Equal(1, doc.Saved);
+
+		// The separator between two groups runs nothing.
+		ToolBarButton[] grouped = new ToolProvider(new ToolGroups(new IToolItems[] {
+			new ToolItems(new IToolItem[] { new ToolItem(doc, "Save") }), new ToolItems(new IToolItem[] { new ToolItem(doc, "View") }) }).ToolItems, images).ToolBarButtons;
+		ToolProvider.ToolBarButtonClick(new ToolBarButtonClickEventArgs(grouped[1]));
+		Assert.Equal(1, doc.Saved);
 	}
 
 	[Fact]

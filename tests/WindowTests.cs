@@ -143,6 +143,7 @@ public class WindowTests : IDisposable
 	public class Tool : Form
 	{
 		public static Tool Last;
+		public readonly Thread Thread = Thread.CurrentThread;
 		public Tool() { Last = this; Name = "tool"; }
 	}
 
@@ -152,18 +153,23 @@ public class WindowTests : IDisposable
 		Tool.Last = null;
 		FormHlp.FormCreator<Tool> creator = new FormHlp.FormCreator<Tool>();
 		creator.RunInNewThread();
-		Assert.True(SpinWait.SpinUntil(() => Tool.Last != null && Tool.Last.Visible, 5000));
+		Assert.True(SpinWait.SpinUntil(() => Tool.Last != null && Tool.Last.IsHandleCreated && Tool.Last.Visible, 5000));
 		Tool tool = Tool.Last;
 		Assert.Equal(ThreadPriority.Normal, creator.Priority);
 
-		tool.Invoke(new Executter(() => tool.WindowState = FormWindowState.Minimized));
+		// A second call while the window lives opens no other one. (Under Xvfb, with no window manager, a minimised
+		// window turns Normal again by itself within 50 ms, so bringing it back cannot be seen here.)
 		creator.RunInNewThread();
-		Assert.Equal(FormWindowState.Normal, (FormWindowState)tool.Invoke(new Getter<object>(() => tool.WindowState)));
 		Assert.Same(tool, Tool.Last);
 		tool.Invoke(new Executter(tool.Close));
+		Assert.True(tool.Thread.Join(5000));
 
-		// Mono has no user32 WaitMessage: the form's loop keeps pumping after the form closes, so the test ends its thread.
-		((Thread)creator.GetType().GetField("formThread", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(creator)).Abort();
+		// Once the thread has ended, the next call opens a new window.
+		creator.RunInNewThread();
+		Assert.True(SpinWait.SpinUntil(() => Tool.Last != tool && Tool.Last.IsHandleCreated && Tool.Last.Visible, 5000));
+		Tool second = Tool.Last;
+		second.Invoke(new Executter(second.Close));
+		Assert.True(second.Thread.Join(5000));
 	}
 
 	[Fact]

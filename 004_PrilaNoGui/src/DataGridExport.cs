@@ -112,11 +112,8 @@ namespace PrilaNo.Gui {
 				writer.WriteAttributeString("content", "Microsoft Excel 10");
 				writer.WriteEndElement();
 
-				// Element names with bang prefixes are used to emit the conditional-comment
-				// markers around the xml block. The XmlTextWriter writes them as tags, not as real
-				// comments.
-				writer.WriteStartElement("!--[if gte mso 9]");
-				writer.WriteEndElement();
+				// The conditional-comment markers around the xml block are written as they are.
+				writer.WriteRaw("<!--[if gte mso 9]>");
 
 				writer.WriteStartElement("xml");
 				writer.WriteStartElement("x:ExcelWorkbook");
@@ -131,13 +128,11 @@ namespace PrilaNo.Gui {
 				writer.WriteEndElement();
 				writer.WriteEndElement();
 
-				writer.WriteStartElement("![endif]--");
-				writer.WriteEndElement();
+				writer.WriteRaw("<![endif]-->");
 
 				writer.WriteEndElement();
 				#endregion
-				// The numeric font size 14 takes the int overload, which writes "font-size=14"
-				// rather than a CSS keyword.
+				// The numeric font size 14 takes the int overload, which writes "font-size:14pt".
 				ExportToHTML(writer, 14, title, tempColumns, tempRows);
 				writer.WriteEndElement();
 			}
@@ -219,7 +214,7 @@ namespace PrilaNo.Gui {
 			ExportToHTML(writer, fontSizeAttributeValue, title, tempColumns, tempRows);
 		}
 		static private void ExportToHTML(XmlTextWriter writer, int fontSize, string title, IEnumerable<IGridColumn> tempColumns, IEnumerable tempRows) {
-			string fontSizeAttributeValue = String.Format("font-size={0}",fontSize);
+			string fontSizeAttributeValue = String.Format("font-size:{0}pt",fontSize);
 			ExportToHTML(writer, fontSizeAttributeValue, title, tempColumns, tempRows);
 		}
 		/// <summary>
@@ -231,9 +226,7 @@ namespace PrilaNo.Gui {
 			writer.WriteElementString("h5", title);
 
 			writer.WriteStartElement("table");
-			// Two style attributes are written on the same element.
-			writer.WriteAttributeString("style", fontSizeAttributeValue);
-			writer.WriteAttributeString("style", "border-collapse:collapse");
+			writer.WriteAttributeString("style", fontSizeAttributeValue + ";border-collapse:collapse");
 			writer.WriteAttributeString("bordercolor", "#aaaaaa");
 			writer.WriteAttributeString("border", "true");
 
@@ -319,6 +312,7 @@ namespace PrilaNo.Gui {
 						writer.WriteAttributeString("valign", vVertical);
 						writer.WriteAttributeString("align", vHorizontal);
 					}
+					List<string> styles = new List<string>();
 					vBackColor = column.GetExtended("CellsBackColor");
 					if (vBackColor != null) {
 						Color? eventColor = null;
@@ -332,9 +326,8 @@ namespace PrilaNo.Gui {
 							eventColor = ((Getter<Color?, object>)vBackColor)(row);
 						}
 						if (eventColor.HasValue) {
-							// Color.Name gives a known name such as "Red", or otherwise hex digits
-							// with no '#' prefix.
-							writer.WriteAttributeString("style", String.Format("background-color:{0}", eventColor.Value.Name));
+							// A known name such as "Red", or otherwise "#RRGGBB".
+							styles.Add(String.Format("background-color:{0}", ColorTranslator.ToHtml(eventColor.Value)));
 						}
 					}
 					vFontColor = column.GetExtended("CellsFontColor");
@@ -347,10 +340,12 @@ namespace PrilaNo.Gui {
 							eventColor = ((Getter<Color?, object>)vFontColor)(row);
 						}
 						if (eventColor.HasValue) {
-							// This second style attribute sits on the same td as any
-							// background-color style written above.
-							writer.WriteAttributeString("style", String.Format("color:{0}", eventColor.Value.Name));
+							styles.Add(String.Format("color:{0}", ColorTranslator.ToHtml(eventColor.Value)));
 						}
+					}
+					// Both colours go into the cell's one style attribute.
+					if (styles.Count > 0) {
+						writer.WriteAttributeString("style", String.Join(";", styles.ToArray()));
 					}
 					// The "Format" extension becomes a composite format. For example, "N2" gives
 					// "{0:N2}", so 3.14159 is shown as "3.14".

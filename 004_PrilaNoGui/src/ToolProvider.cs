@@ -39,7 +39,7 @@ namespace PrilaNo.Gui
 		{
 			// Runs the item stored in the clicked button's Tag.
 			if (e.Button.Tag is IToolItem)
-				(e.Button.Tag as ToolItem).Execute();
+				((IToolItem)e.Button.Tag).Execute();
 		}
 	}
 }

@@ -33,12 +33,7 @@ namespace PrilaNo.Gui
 			if (item.Caption == "-") {
 				return new ToolStripSeparator();
 			}
-			ToolStripItem menuItem = new ToolStripButton();
-			// Unlike the other kinds, a group item has no null check on the image lookup and no
-			// text fallback.
-			menuItem.Image = namedImages[item.Name].Image;
-			menuItem.ToolTipText = item.Caption;
-			return menuItem;
+			return GetToolStripItem(item);
 		}
 
 		protected override ToolStripItem GetSimpleStripItem(IActionItem item)

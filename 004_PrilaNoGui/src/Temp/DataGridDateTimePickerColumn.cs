@@ -93,9 +93,9 @@ namespace PrilaNo.Gui.Temp
             // An empty text (null value) leaves the picker showing its previous value.
             if (input.Length != 0)
             {
-                // Only the literal "(None)" unchecks the picker. Any other text must parse as a
-                // date in the current culture.
-                if (input == "(None)")
+                // Only NullText unchecks the picker. Any other text must parse as a date in the
+                // current culture.
+                if (input == this.NullText)
                 {
                     this.picker.Checked = false;
                 }
@@ -230,9 +230,9 @@ namespace PrilaNo.Gui.Temp
         /// </summary>
         private void RollBack()
         {
-            if (this.originalText == "(None)")
+            if (this.originalText == this.NullText)
             {
-                this.picker.Value = DateTime.Parse("1/1/0001");
+                this.picker.Checked = false;
             }
             else
             {
