@@ -319,7 +319,8 @@ namespace PrilaNo.Gui {
 								break;
 							}
 					}
-					string xml = new string(Encoding.UTF8.GetChars(ArrayHlp2.GetRange(result, Encoding.UTF8.GetPreamble().Length, result.Length - Encoding.UTF8.GetPreamble().Length)));
+					int preamble = Encoding.UTF8.GetPreamble().Length;
+					string xml = new string(Encoding.UTF8.GetChars(ArrayHlp2.GetRange(result, preamble, result.Length - preamble)));
 					XmlDocument doc = new XmlDocument();
 					doc.LoadXml(xml);
 					// Reparsing keeps only the root element, dropping the declaration, so the XML
