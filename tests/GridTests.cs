@@ -72,7 +72,8 @@ public class GridTests : IDisposable
 	public void J19_DataGridViewSynchronizer_shows_and_edits_the_rows()
 	{
 		DataGridView grid = new DataGridView();
-		DataGridViewSynchronizer sync = Synchronize(grid, Browser(new SimpleNumberColumn("№")));
+		// A null column takes no place: the cells still show their own columns.
+		DataGridViewSynchronizer sync = Synchronize(grid, Browser(new SimpleNumberColumn("№"), null));
 
 		Assert.True(grid.VirtualMode);
 		Assert.Equal(new[] { "№", "Товар", "Price", "Count" }, new[] { grid.Columns[0].HeaderText, grid.Columns[1].HeaderText, grid.Columns[2].HeaderText, grid.Columns[3].HeaderText });
@@ -160,7 +161,8 @@ public class GridTests : IDisposable
 	public void J21_Header_menu_hides_columns_and_exports()
 	{
 		Grid grid = new Grid();
-		DataGridViewSynchronizer sync = Synchronize(grid, Browser());
+		// A null column is left out of the menu and the exports.
+		DataGridViewSynchronizer sync = Synchronize(grid, Browser((IGridColumn)null));
 		sync.ColumnsConfigAutoSaveEnabled = false;
 		ContextMenuStrip menu = grid.HeaderMenu();
 		ToolStripMenuItem columns = (ToolStripMenuItem)menu.Items[0];
@@ -178,7 +180,7 @@ public class GridTests : IDisposable
 		string old = Environment.CurrentDirectory;
 		Environment.CurrentDirectory = folder;
 		try {
-			foreach (ToolStripItem export in ((ToolStripMenuItem)menu.Items[1]).DropDownItems) export.PerformClick();
+			foreach (ToolStripItem export in ((ToolStripMenuItem)grid.HeaderMenu().Items[1]).DropDownItems) export.PerformClick();
 		} finally {
 			Environment.CurrentDirectory = old;
 		}

@@ -84,6 +84,7 @@ public class LegacyGridTests : IDisposable
 	public class PastColumn : PrilaNo.Gui.Temp.DataGridDateTimePickerColumn
 	{
 		public PastColumn() : base(true, true) { MappingName = "Shipped"; }
+		public void TypeInto(CurrencyManager source, int row) { UpdateUI(source, row, "1"); }
 		public void PaintCell(Graphics g, Rectangle bounds, CurrencyManager source, int row) { Paint(g, bounds, source, row, Brushes.White, Brushes.Black, false); }
 	}
 
@@ -118,6 +119,10 @@ public class LegacyGridTests : IDisposable
 		Assert.False(other.Checked);
 		grid.EndEdit(past, 1, true);
 		Assert.Equal(DBNull.Value, orders.Rows[1]["Shipped"]);
+		// Typing into a DBNull cell leaves the picker unchecked.
+		other.Checked = true;
+		past.TypeInto(Manager, 1);
+		Assert.False(other.Checked);
 	}
 
 	public class ColouredColumn : ColouredColumnStyle
@@ -170,6 +175,11 @@ public class LegacyGridTests : IDisposable
 		form = Ui.Show(repairable);
 
 		Assert.DoesNotContain(Color.Red.ToArgb(), repairable.PaintedColours().Select(c => c.ToArgb()));
+		// A new size gets a new trial bitmap, and the old one is disposed.
+		Bitmap trial = (Bitmap)typeof(RepairableDataGrid).GetField("_dummyImage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(repairable);
+		form.Width += 10;
+		repairable.PaintedColours();
+		Assert.Throws<ArgumentException>(() => trial.Width);
 		column.Fail = true;
 		Assert.Contains(Color.Red.ToArgb(), repairable.PaintedColours().Select(c => c.ToArgb()));
 	}

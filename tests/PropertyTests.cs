@@ -20,8 +20,17 @@ public class PropertyTests : IDisposable
 		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value) { return "из диалога"; }
 	}
 
+	/// <summary>Suggests two units; any other text is allowed too.</summary>
+	public class Units : StringConverter
+	{
+		public override bool GetStandardValuesSupported(ITypeDescriptorContext context) { return true; }
+		public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context) { return new StandardValuesCollection(new[] { "кг", "т" }); }
+	}
+
 	public class Settings
 	{
+		[TypeConverter(typeof(Units))]
+		public string Unit { get; set; }
 		public int Count { get; set; }
 		public Mode Mode { get; set; }
 		[Editor(typeof(NameEditor), typeof(UITypeEditor))]
@@ -77,6 +86,19 @@ public class PropertyTests : IDisposable
 		Assert.Equal(12, settings.Count);
 	}
 
+	/// <summary>Once the drop-down list shows, does with it what a user would.</summary>
+	static void OnDropDown(Action<ListBox> act)
+	{
+		Timer pick = new Timer { Interval = 100 };
+		pick.Tick += delegate {
+			ListBox list = Application.OpenForms.Cast<Form>().SelectMany(f => f.Controls.OfType<ListBox>()).FirstOrDefault();
+			if (list == null) return;
+			pick.Stop();
+			act(list);
+		};
+		pick.Start();
+	}
+
 	[Fact]
 	public void J31_Standard_values_drop_down_and_type_editors_get_a_button()
 	{
@@ -84,20 +106,22 @@ public class PropertyTests : IDisposable
 		Show(box);
 		Assert.IsType<ComboTypeEditor>(box.TypeEditor);
 		Edit(box);
-		Button button = box.Controls.OfType<Button>().Single();
 
 		// Choosing an item in the drop-down list writes it.
-		Timer pick = new Timer { Interval = 100 };
-		pick.Tick += delegate {
-			ListBox list = Application.OpenForms.Cast<Form>().SelectMany(f => f.Controls.OfType<ListBox>()).FirstOrDefault();
-			if (list == null) return;
-			pick.Stop();
-			list.SelectedItem = "Auto";
-		};
-		pick.Start();
-		button.PerformClick();
+		OnDropDown(list => list.SelectedItem = "Auto");
+		box.Controls.OfType<Button>().Single().PerformClick();
 		Ui.Pump(600);
 		Assert.Equal(Mode.Auto, settings.Mode);
+
+		// A value that is none of the standard ones stays when the list is closed with Escape.
+		settings.Unit = "г";
+		PropertyBox unit = new PropertyBox(() => Property("Unit"), settings);
+		Show(unit);
+		Edit(unit);
+		OnDropDown(list => Press(list, Keys.Escape));
+		unit.Controls.OfType<Button>().Single().PerformClick();
+		Ui.Pump(600);
+		Assert.Equal("г", settings.Unit);
 
 		PropertyBox named = new PropertyBox(() => Property("Name"), settings);
 		Show(named);
@@ -145,6 +169,7 @@ public class PropertyTests : IDisposable
 		delete.PerformClick();
 		Assert.Equal(new[] { 2 }, rows.Select(r => r.Count));
 		Assert.Single(All(grid).OfType<PropertyBox>());
+		Assert.True(boxes[0].IsDisposed);
 
 		// The grid follows the list when its count changes.
 		rows.Add(new Row { Count = 7 });
@@ -219,5 +244,21 @@ public class PropertyTests : IDisposable
 		PropertyDescriptorCollection expanded = new ExtendedConverter().GetProperties(null, settings, new Attribute[] { ReadOnlyAttribute.Yes });
 		Assert.Equal("Total", expanded.Cast<PropertyDescriptor>().Single().Name);
 		Assert.True(new ExtendedConverter().GetPropertiesSupported(null));
+
+		// Reset is offered only while the value differs from its default.
+		Defaulted defaulted = new Defaulted();
+		Assert.False(defaulted.CanResetValue(null));
+		defaulted.SetValue(null, 6);
+		Assert.True(defaulted.CanResetValue(null));
+		defaulted.ResetValue(null);
+		Assert.Equal(5, defaulted.GetValue(null));
+	}
+
+	public class Defaulted : SimplePropertyDescriptor
+	{
+		object value = 5;
+		public Defaulted() : base(typeof(object), "Value", typeof(int), new Attribute[] { new DefaultValueAttribute(5) }) { }
+		public override object GetValue(object component) { return value; }
+		public override void SetValue(object component, object value) { this.value = value; }
 	}
 }

@@ -24,7 +24,8 @@ public class WindowTests : IDisposable
 		string caption = "Журнал";
 		Control body = new TextBox();
 		Image icon = new Bitmap(16, 16);
-		NamedPanel panel = new NamedPanel { GetCaption = () => caption, GetControl = () => body, GetIcon = () => icon };
+		int iconReads = 0;
+		NamedPanel panel = new NamedPanel { GetCaption = () => caption, GetControl = () => body, GetIcon = () => { iconReads++; return icon; } };
 		Show(panel);
 		Ui.Pump(300);
 		Control title = panel.Controls.Find("Caption_Label", true).Single();
@@ -46,6 +47,12 @@ public class WindowTests : IDisposable
 		panel.Caption = "Задано";
 		Ui.Pump(300);
 		Assert.Equal(" Задано", title.Text);
+
+		// A disposed panel polls no more.
+		panel.Dispose();
+		int reads = iconReads;
+		Ui.Pump(300);
+		Assert.Equal(reads, iconReads);
 	}
 
 	[Fact]

@@ -23,6 +23,8 @@ namespace PrilaNo.Gui
 		DateTime? DownloadedUpdateTime = null;
 
 		ContextMenuStrip contextMenu;
+		ToolTip tooltip = new ToolTip();
+		Image shownImage;
 		ToolStripSeparator toolStripMenuItemSeparator;
 		ToolStripMenuItem перезагрузитьToolStripMenuItem;
 		ToolStripMenuItem проверитьОбновлениеToolStripMenuItem;
@@ -113,7 +115,6 @@ namespace PrilaNo.Gui
 							// does not appear over other windows.
 							if (Form.ActiveForm == statusLabel.Owner.FindForm())
 							{
-								ToolTip tooltip = new ToolTip();
 								tooltip.Show(statusLabel.ToolTipText, 
 									statusLabel.Owner,
 									statusLabel.Bounds.Left, 
@@ -155,6 +156,9 @@ namespace PrilaNo.Gui
 							}
 						}
 					}
+					// The image this icon showed before is disposed once it is replaced.
+					if (shownImage != null && shownImage != statusLabel.Image) shownImage.Dispose();
+					shownImage = statusLabel.Image;
 					// The owner is redrawn at once so the icon appears without waiting for the
 					// next layout pass.
 					if (!statusLabel.Visible)

@@ -56,7 +56,8 @@ namespace PrilaNo.Gui {
 			listBox.SelectedIndexChanged += new EventHandler(listBox_SelectedIndexChanged);
 			tempEditorService.DropDownControl(listBox);
 			listBox.SelectedIndexChanged -= new EventHandler(listBox_SelectedIndexChanged);
-			// If nothing is selected, SelectedItem is null and this line throws.
+			// Closed with nothing selected (the value is not among the standard ones): the value stays.
+			if (listBox.SelectedItem == null) { return value; }
 			return context.PropertyDescriptor.Converter.ConvertFromString(context,listBox.SelectedItem.ToString());
 		}
 

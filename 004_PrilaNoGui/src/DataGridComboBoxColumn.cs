@@ -36,8 +36,7 @@ namespace PrilaNo.Gui
 
 		protected override bool Commit(CurrencyManager dataSource, int rowNum)
 		{
-			ResetComboBox();
-			return true;
+			return ResetComboBox();
 		}
 
 		protected override void ConcedeFocus()
@@ -112,16 +111,21 @@ namespace PrilaNo.Gui
 			// Text is moved 2 pixels down, matching the inset of the drop-down.
 			rc.Offset(0, 2);
 			rc.Height -= 2;
-			g.DrawString(GetDisplayValue(GetColumnValueAtRow(source, rowNum)).ToString(), DataGridTableStyle.DataGrid.Font, foreBrush, rc, new StringFormat(StringFormatFlags.LineLimit));
+			using (StringFormat format = new StringFormat(StringFormatFlags.LineLimit))
+				g.DrawString(GetDisplayValue(GetColumnValueAtRow(source, rowNum)).ToString(), DataGridTableStyle.DataGrid.Font, foreBrush, rc, format);
 		}
 
-		void ResetComboBox()
+		bool ResetComboBox()
 		{
-			ResetComboBox(false);
+			return ResetComboBox(false);
 		}
 		
-		public void ResetComboBox(bool isAbort)
+		/// <summary>
+		/// False when storing the selection failed.
+		/// </summary>
+		public bool ResetComboBox(bool isAbort)
 		{
+			bool stored = true;
 			// Abort skips the write-back; commit, focus loss and leaving the list all store the
 			// selection.
 			if (!isAbort) {
@@ -131,12 +135,14 @@ namespace PrilaNo.Gui
 						currencyManager.EndCurrentEdit();
 					}
 					catch(Exception) {
+						stored = false;
 					}
 				}
 			}
 			editedRowNum = -1;
 			currencyManager = null;
 			HideComboBox();
+			return stored;
 		}
 
 		protected override void SetDataGridInColumn(DataGrid value)

@@ -38,6 +38,8 @@ namespace PrilaNo.Gui {
 			using (StreamWriter textWriter = new StreamWriter(fileName, false, System.Text.Encoding.Unicode)) {
 				StringBuilder line = new StringBuilder();
 				foreach (IGridColumn column in tempColumns) {
+					// A null column takes no place, as in the grid.
+					if (column == null) continue;
 					line.Append(String.Format("{0}\t", column.Name));
 				}
 				textWriter.WriteLine(line.ToString());
@@ -48,6 +50,7 @@ namespace PrilaNo.Gui {
 					// line
 					line = new StringBuilder();
 					foreach (IGridColumn column in tempColumns) {
+						if (column == null) continue;
 						object value = new object();
 						if (column is SimpleNumberColumn) {
 							value = index;
@@ -235,6 +238,8 @@ namespace PrilaNo.Gui {
 			writer.WriteAttributeString("valign", "middle");
 
 			foreach (IGridColumn column in tempColumns) {
+				// A null column takes no place, as in the grid.
+				if (column == null) continue;
 				// 1. имя колоноки получаем из колонки
 				string columnName = column.Name;
 				// 2. применяем его настройку, если они есть
@@ -257,6 +262,7 @@ namespace PrilaNo.Gui {
 				object value;
 				object vBackColor, vFontColor;
 				foreach (IGridColumn column in tempColumns) {
+					if (column == null) continue;
 					value = new object();
 					if (column is SimpleNumberColumn) {
 						value = index;

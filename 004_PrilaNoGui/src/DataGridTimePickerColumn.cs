@@ -46,14 +46,12 @@ namespace PrilaNo.Gui
         }
 
         /// <summary>
-        /// Commit writes the picker value through ResetDatePicker and always reports success, even
-        /// if the write failed.
+        /// Commit writes the picker value through ResetDatePicker and reports whether the write
+        /// succeeded.
         /// </summary>
         protected override bool Commit(CurrencyManager dataSource, int rowNum)
         {
-            ResetDatePicker();
-            
-            return true;
+            return ResetDatePicker();
         }
 
         protected override void ConcedeFocus()
@@ -131,25 +129,29 @@ namespace PrilaNo.Gui
                 g.DrawString(((DateTime)value).ToString("d"), DataGridTableStyle.DataGrid.Font, foreBrush, dateTimeBounds);            
         }
 
-        private void ResetDatePicker()
+        private bool ResetDatePicker()
         {
-            ResetDatePicker(false);
+            return ResetDatePicker(false);
         }
 
-        public void ResetDatePicker(bool isAbort)
+        /// <summary>
+        /// False when storing the picked value failed.
+        /// </summary>
+        public bool ResetDatePicker(bool isAbort)
         {
+            bool stored = true;
             // Store the selected value in the column.
             if (!isAbort && isEditing)
             {
                 try
                 {
-                    // Errors from storing or ending the edit are swallowed, so a rejected value is
-                    // simply lost.
+                    // An error from storing or ending the edit makes the result false.
                     SetColumnValueAtRow(currencyManager, editedRowNum, myDateTimePicker.Value);
                     currencyManager.EndCurrentEdit();
                 }
                 catch (Exception)
                 {
+                    stored = false;
                 }
             }
 
@@ -159,6 +161,7 @@ namespace PrilaNo.Gui
             currencyManager = null;
 
             HideDatePicker();
+            return stored;
         }
         protected override void SetDataGridInColumn(DataGrid value)
         {

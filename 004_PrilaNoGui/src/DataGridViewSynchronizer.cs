@@ -32,6 +32,7 @@ namespace PrilaNo.Gui
         Getter<Stream> defaultConfigGetter;
         private string diagnosticsName;
         private List<IGridColumnExtension> extensions = new List<IGridColumnExtension>();
+        private ContextMenuStrip headerMenu;
         private bool isDiagnostic;
         private byte[] lastConfig;
         private List<object> lastDisplayedRows;
@@ -153,7 +154,7 @@ namespace PrilaNo.Gui
                         catch (Exception exception)
                         {
                             Trace.WriteLine(exception);
-                            return true;
+                            continue;
                         }
                     }
                 }
@@ -188,8 +189,12 @@ namespace PrilaNo.Gui
         private void dataGrid_CellContextMenuStripNeeded(object sender, DataGridViewCellContextMenuStripNeededEventArgs e)
         {
             // A row index of -1 means a header cell, so the column and export menu appears only on
-            // headers. It is built fresh each time it opens.
-            if ((e.RowIndex == -1) && ContextMenuEnabled) e.ContextMenuStrip = MakeContextMenu();
+            // headers. It is built fresh each time it opens, and the one built before is disposed.
+            if ((e.RowIndex == -1) && ContextMenuEnabled)
+            {
+                if (headerMenu != null) headerMenu.Dispose();
+                e.ContextMenuStrip = headerMenu = MakeContextMenu();
+            }
         }
 
         /// <summary>
@@ -256,6 +261,7 @@ namespace PrilaNo.Gui
             dataGrid.CellValuePushed -= new DataGridViewCellValueEventHandler(dataGrid_CellValuePushed);
             dataGrid.CellContextMenuStripNeeded -= new DataGridViewCellContextMenuStripNeededEventHandler(dataGrid_CellContextMenuStripNeeded);
             dataGrid.DataError -= new DataGridViewDataErrorEventHandler(dataGrid_DataError);
+            if (headerMenu != null) headerMenu.Dispose();
             base.Dispose();
         }
 
@@ -700,6 +706,9 @@ namespace PrilaNo.Gui
                 IList<IGridColumn> columns = Browser.GetColumns(obj2);
                 if (columns != null)
                 {
+                    // Null columns take no grid slot, so they are dropped here too and grid column
+                    // i reads source column i.
+                    columns = new List<IGridColumn>(columns).FindAll(delegate(IGridColumn c) { return c != null; });
                     SyncColumns(columns);
                     if (rows != null)
                     {
@@ -805,7 +814,7 @@ namespace PrilaNo.Gui
             {
                 foreach (DataGridViewRow c in dataGrid.Rows)
                 {
-                    if (GetRowAt(c.Index).Equals(value))
+                    if (object.Equals(GetRowAt(c.Index), value))
                     {
                         dataGrid.ClearSelection();
                         c.Selected = true;

@@ -24,7 +24,7 @@ namespace PrilaNo.Gui {
 			this.mainForm = mainForm;
 
 			// With isAuto, the layout is loaded when the form is shown, saved on FormClosing, and
-			// the timer is released when the form is disposed.
+			// the timers are released when the form is disposed.
 			if (isAuto) {
 				mainForm.Shown += mainForm_Shown;
 				mainForm.FormClosing += mainForm_FormClosing;
@@ -78,6 +78,10 @@ namespace PrilaNo.Gui {
 			if (timer != null) {
 				timer.Dispose();
 				timer = null;
+			}
+			if (menuItemsTimer != null) {
+				menuItemsTimer.Dispose();
+				menuItemsTimer = null;
 			}
 		}
 		/// <summary>
@@ -366,6 +370,9 @@ namespace PrilaNo.Gui {
 
 			} catch (Exception err) {
 				Trace.Write(err);
+				// Forgetting what was cached makes the next tick write the file again.
+				cacheLayout = null;
+				cacheMain = null;
 			}
 		}
 
@@ -413,6 +420,10 @@ namespace PrilaNo.Gui {
 			if (layoutGetter != null) layout = layoutGetter();
 			if (mainGetter != null) main = mainGetter();
 			LoadConfiguration(layout, main);
+			if (layout != null)
+				layout.Dispose();
+			if (main != null)
+				main.Dispose();
 		}
 		public bool RemoveControl(Control c) { return ControlsAndAdapters.Remove(c); }
 		public void SaveConfiguration(string xmlFileName) {

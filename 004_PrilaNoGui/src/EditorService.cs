@@ -110,12 +110,14 @@ namespace PrilaNo.Gui
 				box.Controls.Remove(textBox);
 				Control.KeyDown -= new KeyEventHandler(Control_KeyDown);
 				box.KeyDown -= new KeyEventHandler(Control_KeyDown);
+				textBox.Dispose();
 
 			}
 			if (button != null)
 			{
 				button.Click -= new EventHandler(button_Click);
 				box.Controls.Remove(button);
+				button.Dispose();
 			}
 			this.isClosed = true;
 		}

@@ -45,11 +45,13 @@ namespace PrilaNo.Gui
 					try
 					{
 						Application.DoEvents();						
+						// A closed form ends the loop before WaitMessage, which would wait for
+						// ever once no window of this thread is left.
+						if (frm.IsDisposed)
+							break;
 						// WaitMessage blocks until a message arrives, so the loop does not spin;
 						// exceptions are logged and pumping goes on.
 						Native.WaitMessage();
-						if (frm.IsDisposed)
-							break;
 					}
 					catch (Exception ex)
 					{

@@ -47,7 +47,10 @@ namespace PrilaNo.Gui
                         string imageName = txtArray[txtArray.Length - 1];
                         // A resource that fails to load is traced and skipped, so the result may
                         // have fewer images than matched.
-                        Image image = MakeTransparent(Image.FromStream(assembly.GetManifestResourceStream(name), true));
+                        Image image;
+                        using (Stream stream = assembly.GetManifestResourceStream(name))
+                        using (Image source = Image.FromStream(stream, true))
+                            image = MakeTransparent(source);
 
                         images.Add(new NamedImage(imageName, image));
                     }
@@ -83,6 +86,7 @@ namespace PrilaNo.Gui
                     result.SetPixel(x, y, MakeTransparent(bitmap.GetPixel(x, y)));
                 }
 
+            bitmap.Dispose();
             return result;
         }
         #region INamedImage Members

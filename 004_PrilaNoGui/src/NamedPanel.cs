@@ -43,6 +43,8 @@ namespace PrilaNo.Gui
             {
                 components.Dispose();
             }
+            // The polling timer ends with the panel.
+            if (disposing) timer.Dispose();
             base.Dispose(disposing);
         }
 

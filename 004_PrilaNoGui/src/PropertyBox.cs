@@ -98,12 +98,15 @@ namespace PrilaNo.Gui
 			// Detach and stop the timer so no tick touches a disposed control.
 			updateTimer.Tick -= updateTimer_Tick;
 			updateTimer.Stop();
+			if (backBrush != null) backBrush.Dispose();
+			if (foreBrush != null) foreBrush.Dispose();
 			base.Dispose(disposing);
 		}
 
 		void EndEdit(bool isCancel)
 		{
 			if (EditorService != null) {
+				Exception error = null;
 				try {
 					object result = EditorService.Value;
 					if (PropertyDescriptor != null && !isCancel) {
@@ -112,6 +115,7 @@ namespace PrilaNo.Gui
 				}
 				catch (Exception e) {
 					System.Diagnostics.Trace.WriteLine(e);
+					error = e;
 				}
 
 				// Focus is read before closing because closing the editor can move it; focus is
@@ -125,6 +129,10 @@ namespace PrilaNo.Gui
 					this.Focus();
 				}
 				Invalidate();
+				// The value that could not be written is reported once the editor is closed.
+				if (error != null && !isCancel) {
+					MessageBox.Show(error.Message);
+				}
 			}
 		}
 
@@ -183,13 +191,15 @@ namespace PrilaNo.Gui
 
 		void PropertyBox_BackColorChanged(object sender, EventArgs e)
 		{
-			// Brushes are cached; dropping the cached one makes the getter build a new one in the
-			// new colour.
+			// Brushes are cached; disposing and dropping the cached one makes the getter build a
+			// new one in the new colour.
+			if (backBrush != null) backBrush.Dispose();
 			backBrush = null;
 		}
 
 		void PropertyBox_ForeColorChanged(object sender, EventArgs e)
 		{
+			if (foreBrush != null) foreBrush.Dispose();
 			foreBrush = null;
 		}
 

@@ -20,14 +20,14 @@ public abstract class SimplePropertyDescriptor : PropertyDescriptor
 		this.propertyType = propertyType;
 	}
 	/// <summary>
-	/// Reset is offered only when a DefaultValue attribute exists and the current value equals it.
+	/// Reset is offered only when a DefaultValue attribute exists and the current value differs from it.
 	/// </summary>
 	public override bool CanResetValue(object component)
 	{
 		DefaultValueAttribute a = (DefaultValueAttribute)Attributes[typeof(DefaultValueAttribute)];
 		if (a==null)
 			return false;
-		return a.Value.Equals(GetValue(component));
+		return !object.Equals(a.Value, GetValue(component));
 	}
 
 	public override void ResetValue(object component)

@@ -51,8 +51,8 @@ namespace PrilaNo.Gui
 
         #region Overrides
         /// <summary>
-        /// Dummy image is released before the base dispose; DisposeDummyImage leaves the fields
-        /// set, so it must not be followed by further painting.
+        /// Dummy image is released before the base dispose; DisposeDummyImage clears the fields, so
+        /// a later paint would build a new one.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
@@ -115,13 +115,16 @@ namespace PrilaNo.Gui
                 _dummyGraphics.Dispose();
             if(_dummyImage != null)
                 _dummyImage.Dispose();
+            _dummyGraphics = null;
+            _dummyImage = null;
         }
 
         /// <summary>
-        /// The previous bitmap and graphics are replaced without being disposed here.
+        /// The previous bitmap and graphics are disposed before they are replaced.
         /// </summary>
         private void RefreshDummyImage()
         {
+            DisposeDummyImage();
             // A zero width or height makes the Bitmap constructor throw, which OnPaint turns into
             // the error mark.
             _dummyImage = new Bitmap(ClientRectangle.Width, ClientRectangle.Height);

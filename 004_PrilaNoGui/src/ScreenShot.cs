@@ -52,6 +52,8 @@ namespace PrilaNo.Gui
             g.DrawString(caption, font, brush, new Point(0, - height), format);
             // Restoring undoes the translate and rotate, so later drawing on g is unaffected.
             g.Restore(tState);
+            format.Dispose();
+            g.Dispose();
         }
 
         private static Bitmap DrawControlToBitmap(Control c)
@@ -63,8 +65,8 @@ namespace PrilaNo.Gui
 
         public void DrawCursor(Point coord)
         {
-            Graphics gr = Graphics.FromImage(bitmap);
-            Cursor.Current.Draw(gr, new System.Drawing.Rectangle(coord, Cursor.Current.Size));
+            using (Graphics gr = Graphics.FromImage(bitmap))
+                Cursor.Current.Draw(gr, new System.Drawing.Rectangle(coord, Cursor.Current.Size));
         }
 
         public void DrawFrame(Control control, Pen pen, int border, string caption, Brush captionBrush, Brush backgroundBrush, Font font)
@@ -84,12 +86,14 @@ namespace PrilaNo.Gui
             gr.FillEllipse(backgroundBrush, r2);
             StringFormat fmt = DrawingHlp.CreateStringFormat(StringAlignment.Center, StringAlignment.Center);
             gr.DrawString(caption, font, captionBrush, rect, fmt);
+            fmt.Dispose();
+            gr.Dispose();
         }
 
         public void DrawPicture(Bitmap picture, Point coord)
         {
-            Graphics gr1 = Graphics.FromImage(bitmap);
-            gr1.DrawImage(picture, coord);
+            using (Graphics gr1 = Graphics.FromImage(bitmap))
+                gr1.DrawImage(picture, coord);
         }
 
         /// <summary>
@@ -125,7 +129,8 @@ namespace PrilaNo.Gui
         /// </summary>
         private static void PrintControl(Control control, Graphics g)
         {
-            g.DrawImage(DrawControlToBitmap(control), 0, 0);
+            using (Bitmap image = DrawControlToBitmap(control))
+                g.DrawImage(image, 0, 0);
             if (control.Controls.Count > 0)
             {
                 System.Drawing.Drawing2D.GraphicsContainer container = g.BeginContainer();
@@ -195,8 +200,9 @@ namespace PrilaNo.Gui
             }
             catch (Exception e)
             {
-                // Dialog or save errors are only traced.
+                // Dialog or save errors are traced and shown to the user.
                 Trace.WriteLine(e);
+                MessageBox.Show(e.Message);
             }
         }
 

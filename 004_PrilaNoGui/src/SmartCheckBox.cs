@@ -64,6 +64,9 @@ namespace PrilaNo.Gui
 					prevValue = null; break;
 			}
 
+			// Nothing is written before a property is bound.
+			if (descriptor == null)
+				return;
 			// A plain bool property cannot take null, so anything but true is written as false.
 			if (propertyType == typeof(bool))
 			{

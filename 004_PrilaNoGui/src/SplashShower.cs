@@ -35,8 +35,10 @@ namespace PrilaNo.Gui {
 			// больше её загрузку мы не слушаем
 			mainForm.Load -= new EventHandler(mainForm_Load);
 			// т.к. mainForm уже загружена, то заставку мы можем закрыть
+			// The splash belongs to its own thread, so it is closed there.
 			if ((splashScreen != null) && !splashScreen.IsDisposed) {
-				splashScreen.Close();
+				if (splashScreen.InvokeRequired) splashScreen.BeginInvoke(new MethodInvoker(splashScreen.Close));
+				else splashScreen.Close();
 			}
 			// убиваем ссылки
 			mainForm = null;

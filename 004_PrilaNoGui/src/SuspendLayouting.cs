@@ -31,7 +31,10 @@ namespace PrilaNo.Gui
 
         ~SuspendLayouting()
         { 
-            Dispose();
+            // The finalizer thread must not touch the control: the resume is sent to the control's
+            // own thread.
+            if (!disposed && control.IsHandleCreated)
+                control.BeginInvoke(new MethodInvoker(Dispose));
         }
     }
 }

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace PrilaNo.Gui.PropertyBoxDataGrid
 {
-    internal class PropertyBoxInitializing : IControlInitializing
+    internal class PropertyBoxInitializing : IControlInitializing, IDisposable
     {
         PropertyBox box;
 

@@ -109,11 +109,8 @@ namespace PrilaNo.Gui.Temp
             {
                 this.DataGridTableStyle.DataGrid.Invalidate(bounds);
             }
-            if (this.ReadOnly)
-            {
-                // A read-only column shows the picker but disabled.
-                this.picker.Enabled = false;
-            }
+            // A read-only column shows the picker but disabled; an editable one enables it again.
+            this.picker.Enabled = !this.ReadOnly;
             this.editing = true;
         }
 
@@ -186,9 +183,9 @@ namespace PrilaNo.Gui.Temp
         /// </summary>
         protected virtual void PaintText(Graphics g, Rectangle rect, string text, bool alignToRight)
         {
-            Brush backBrush = new SolidBrush(this.DataGridTableStyle.BackColor);
-            Brush foreBrush = new SolidBrush(this.DataGridTableStyle.ForeColor);
-            this.PaintText(g, rect, text, backBrush, foreBrush, alignToRight);
+            using (Brush backBrush = new SolidBrush(this.DataGridTableStyle.BackColor))
+            using (Brush foreBrush = new SolidBrush(this.DataGridTableStyle.ForeColor))
+                this.PaintText(g, rect, text, backBrush, foreBrush, alignToRight);
         }
 
         protected virtual void PaintText(Graphics g, Rectangle rect, string text, Brush backBrush, Brush foreBrush, bool alignToRight)
@@ -212,13 +209,13 @@ namespace PrilaNo.Gui.Temp
                     format.Alignment = StringAlignment.Center;
                     break;
             }
-            format.FormatFlags = StringFormatFlags.NoWrap;
-            // Cells showing NullText are never red. Other text is parsed back to a date and
-            // compared with DateTime.Now. A date-only value for today is midnight, which is
+            format.FormatFlags |= StringFormatFlags.NoWrap;
+            // Cells showing NullText or nothing are never red. Other text is parsed back to a date
+            // and compared with DateTime.Now. A date-only value for today is midnight, which is
             // earlier than Now, so today's dates paint red too.
-            if (this.RedIfInPast && (text != this.NullText) && (DateTime.Parse(text) < DateTime.Now))
+            if (this.RedIfInPast && (text != this.NullText) && (text.Length != 0) && (DateTime.Parse(text) < DateTime.Now))
             {
-                foreBrush = new SolidBrush(Color.Red);
+                foreBrush = Brushes.Red;
             }
             g.FillRectangle(backBrush, rect);
             g.DrawString(text, this.DataGridTableStyle.DataGrid.Font, foreBrush, rect, format);
@@ -226,7 +223,8 @@ namespace PrilaNo.Gui.Temp
         }
 
         /// <summary>
-        /// Puts the picker back to the value it showed when editing began.
+        /// Puts the picker back to the value it showed when editing began; an empty text (null
+        /// value) left it unchanged.
         /// </summary>
         private void RollBack()
         {
@@ -234,7 +232,7 @@ namespace PrilaNo.Gui.Temp
             {
                 this.picker.Checked = false;
             }
-            else
+            else if (this.originalText.Length != 0)
             {
                 this.picker.Value = DateTime.Parse(this.originalText);
             }
@@ -259,10 +257,14 @@ namespace PrilaNo.Gui.Temp
 
         protected override void UpdateUI(CurrencyManager cm, int row, string text)
         {
-            // The picker takes the row's stored value. The text argument only decides whether to
-            // update.
+            // The picker takes the row's stored value, as Edit gives it: NullText unchecks it and
+            // an empty text leaves it. The text argument only decides whether to update.
             string s = this.GetText(this.GetColumnValueAtRow(cm, row));
-            if (text != null)
+            if (text != null && s == this.NullText)
+            {
+                this.picker.Checked = false;
+            }
+            else if (text != null && s.Length != 0)
             {
                 DateTime dateTime = DateTime.Parse(s);
                 this.picker.Value = dateTime;
