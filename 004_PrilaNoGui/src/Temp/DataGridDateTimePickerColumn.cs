@@ -260,14 +260,17 @@ namespace PrilaNo.Gui.Temp
             // The picker takes the row's stored value, as Edit gives it: NullText unchecks it and
             // an empty text leaves it. The text argument only decides whether to update.
             string s = this.GetText(this.GetColumnValueAtRow(cm, row));
-            if (text != null && s == this.NullText)
+            if (text != null)
             {
-                this.picker.Checked = false;
-            }
-            else if (text != null && s.Length != 0)
-            {
-                DateTime dateTime = DateTime.Parse(s);
-                this.picker.Value = dateTime;
+                if (s == this.NullText)
+                {
+                    this.picker.Checked = false;
+                }
+                else if (s.Length != 0)
+                {
+                    DateTime dateTime = DateTime.Parse(s);
+                    this.picker.Value = dateTime;
+                }
             }
         }
 
