@@ -1,60 +1,23 @@
-using PrilaNo.Diagnostics;
+using System.Collections;
 
-namespace PrilaNo.Gui
-{
+namespace PrilaNo.Gui {
+	#region ActionItems
 	/// <summary>
-	/// Plain caption and name pair. The name defaults to "".
+	/// A read-only view of action items that can still be appended to with Add, and read by index.
 	/// </summary>
-	public class ActionItem : IActionItem
-	{
-		protected string caption;
-		protected string name;
-
-		public ActionItem(string caption) : this(caption, "")
-		{
+	public class ActionItems : ReadOnlyCollectionBase, IActionItems {
+		public ActionItems() { }
+		public ActionItems(IActionItem[] items) {
+			InnerList.AddRange(items);
 		}
 
-		public ActionItem(string caption, string name)
-		{
-			this.caption = caption;
-			this.name = name; 
+		public void Add(IActionItem item) {
+			InnerList.Add(item);
 		}
 
-		public string Caption
-		{
-			get
-			{
-				return caption;
-			}
-		}
-
-		public string Name
-		{
-			get
-			{
-				return name;
-			}
+		public IActionItem this[int index] {
+			get { return (IActionItem)InnerList[index]; }
 		}
 	}
-
-	public class GroupActionItem : ActionItem, IGroupActionItem
-	{
-		IActionItems items;
-
-		/// <summary>
-		/// Groups child items under one caption. The group's own name is "".
-		/// </summary>
-		public GroupActionItem(string caption, IActionItem[] items) : base(caption)
-		{
-			this.items = new ActionItems(items);
-		}
-
-		public IActionItems Items
-		{
-			get
-			{
-				return this.items;
-			}
-		}
-	}
+	#endregion
 }
