@@ -38,10 +38,10 @@ namespace PrilaNo.Gui
         private List<object> lastDisplayedRows;
         private int lastFirstDisplayedRowIndex;
         private bool refreshColumns;
-        private ColumnInfo[] tempColumnInfos;
-        private IList<IGridColumn> tempColumns;
-        string tempGridName;
-        private IList tempRows;
+        private ColumnInfo[] columnInfos;
+        private IList<IGridColumn> columns;
+        string columnInfosGridName;
+        private IList rows;
         private MultiPeriodTimeMeasurer timeMeasurer;
 
         public DataGridViewSynchronizer(DataGridView dataGrid) : this(dataGrid, null) {}
@@ -73,49 +73,39 @@ namespace PrilaNo.Gui
         /// </summary>
         private void AddColumnsToMenu(ToolStrip menu)
         {
-            EventHandler handler = null;
-            EventHandler handler2 = null;
-            bool? hasInvisible = null;
+            bool? onlyOneVisible = null;
             foreach (DataGridViewColumn column in dataGrid.Columns)
             {
                 if (column.Visible)
                 {
-                    hasInvisible = new bool?(!hasInvisible.HasValue);
+                    onlyOneVisible = !onlyOneVisible.HasValue;
                 }
             }
             foreach (DataGridViewColumn column in dataGrid.Columns)
             {
-                ToolStripMenuItem item2 = new ToolStripMenuItem(column.HeaderText);
-                item2.Checked = column.Visible;
-                if (((hasInvisible != null) && (hasInvisible == true)) && column.Visible)
+                ToolStripMenuItem columnItem = new ToolStripMenuItem(column.HeaderText);
+                columnItem.Checked = column.Visible;
+                if ((onlyOneVisible == true) && column.Visible)
                 {
-                    item2.Enabled = false;
+                    columnItem.Enabled = false;
                 }
                 // Copy the loop variable so each click handler toggles its own column and not the
                 // last one in the loop.
                 DataGridViewColumn capturedColumn = column;
-                item2.Click += delegate(object sender, EventArgs e)
+                columnItem.Click += delegate(object sender, EventArgs e)
                 {
                     capturedColumn.Visible = !capturedColumn.Visible;
                 };
-                menu.Items.Add(item2);
+                menu.Items.Add(columnItem);
             }
             if (defaultConfigGetter != null)
             {
                 menu.Items.Add(new ToolStripSeparator());
                 ToolStripMenuItem item = new ToolStripMenuItem("Расположить по умолчанию");
-                if (handler == null)
+                item.Click += delegate(object sender, EventArgs e)
                 {
-                    if (handler2 == null)
-                    {
-                        handler2 = delegate(object sender, EventArgs e)
-                        {
-                            ResetColumnConfigToDefault();
-                        };
-                    }
-                    handler = handler2;
-                }
-                item.Click += handler;
+                    ResetColumnConfigToDefault();
+                };
                 menu.Items.Add(item);
             }
         }
@@ -131,19 +121,19 @@ namespace PrilaNo.Gui
             if (index >= 0)
             {
                 // Количество видимых строк грида
-                int num2 = dataGrid.DisplayedRowCount(true);
+                int displayedRowCount = dataGrid.DisplayedRowCount(true);
                 // Последняя видимая строка грида
-                int num3 = Math.Min(index + num2, rows.Count);
+                int endRow = Math.Min(index + displayedRowCount, rows.Count);
                 //Количество колонок
                 int length = columns.Count;
                 // Any change in column count or visible row count means the snapshot no longer
                 // lines up, so it has to be rebuilt.
                 if (cacheValues == null) return false;
                 if (cacheValues.GetLength(0) != length) return false;
-                if (cacheValues.GetLength(1) != num2) return false;
+                if (cacheValues.GetLength(1) != displayedRowCount) return false;
                 for (int j = 0; j < length; j++)
                 {
-                    for (int i = index; i < num3; i++)
+                    for (int i = index; i < endRow; i++)
                     {
                         try
                         {
@@ -206,12 +196,12 @@ namespace PrilaNo.Gui
         {
             try
             {
-                if (((this.tempColumns != null) && (this.tempRows != null)) && (((0 <= e.RowIndex) && (e.RowIndex < this.tempRows.Count)) && ((0 <= e.ColumnIndex) && (e.ColumnIndex < this.tempColumns.Count))))
+                if (((this.columns != null) && (this.rows != null)) && (((0 <= e.RowIndex) && (e.RowIndex < this.rows.Count)) && ((0 <= e.ColumnIndex) && (e.ColumnIndex < this.columns.Count))))
                 {
                     // A SimpleNumberColumn shows the 1-based row position, so row index 0 displays
                     // 1.
-                    if (this.tempColumns[e.ColumnIndex] is SimpleNumberColumn) e.Value = e.RowIndex + 1;
-                    else e.Value = this.tempColumns[e.ColumnIndex].GetValue(this.tempRows[e.RowIndex]);
+                    if (this.columns[e.ColumnIndex] is SimpleNumberColumn) e.Value = e.RowIndex + 1;
+                    else e.Value = this.columns[e.ColumnIndex].GetValue(this.rows[e.RowIndex]);
                 }
                 else e.Value = null;
                 ClearLastDisplayedRowList();
@@ -231,9 +221,9 @@ namespace PrilaNo.Gui
         {
             try
             {
-                if (((this.tempColumns != null) && (this.tempRows != null)) && (((0 <= e.RowIndex) && (e.RowIndex < this.tempRows.Count)) && ((0 <= e.ColumnIndex) && (e.ColumnIndex < this.tempColumns.Count))))
+                if (((this.columns != null) && (this.rows != null)) && (((0 <= e.RowIndex) && (e.RowIndex < this.rows.Count)) && ((0 <= e.ColumnIndex) && (e.ColumnIndex < this.columns.Count))))
                 {
-                    this.tempColumns[e.ColumnIndex].SetValue(this.tempRows[e.RowIndex], e.Value);
+                    this.columns[e.ColumnIndex].SetValue(this.rows[e.RowIndex], e.Value);
                 }
                 ClearLastDisplayedRowList();
             }
@@ -302,7 +292,7 @@ namespace PrilaNo.Gui
 
         public IGridColumn GetColumnAt(int index)
         {
-            if (((tempColumns != null) && (0 <= index)) && (index < tempColumns.Count)) return tempColumns[index];
+            if (((columns != null) && (0 <= index)) && (index < columns.Count)) return columns[index];
             return null;
         }
 
@@ -314,17 +304,17 @@ namespace PrilaNo.Gui
         /// </summary>
         private string GetColumnConfigName(string gridName)
         {
-            string fileName = string.Format("Columns.user.config");
+            string fileName = "Columns.user.config";
             if (!string.IsNullOrEmpty(gridName)) fileName = dataGrid.Parent.Name + "." + gridName + "." + fileName;
             return Path.Combine(Application.StartupPath, fileName);
         }
 
         private ColumnInfo GetColumnInfo(string name)
         {
-            ColumnInfo[] ary = GetColumnInfos(GridView.Name);
-            if (ary != null)
+            ColumnInfo[] infos = GetColumnInfos(GridView.Name);
+            if (infos != null)
             {
-                foreach (ColumnInfo info in ary)
+                foreach (ColumnInfo info in infos)
                 {
                     if (info.Name == name)
                     {
@@ -341,12 +331,12 @@ namespace PrilaNo.Gui
         /// </summary>
         private ColumnInfo[] GetColumnInfos(string gridName)
         {
-            if (gridName != tempGridName)
+            if (gridName != columnInfosGridName)
             {
-                tempColumnInfos = LoadColumnConfiguration(gridName);
-                tempGridName = gridName;
+                columnInfos = LoadColumnConfiguration(gridName);
+                columnInfosGridName = gridName;
             }
-            return tempColumnInfos;
+            return columnInfos;
         }
 
         /// <summary>
@@ -355,10 +345,10 @@ namespace PrilaNo.Gui
         /// </summary>
         private Type GetColumnType(IGridColumn column)
         {
-            object obj2 = column.GetExtended("ColumnType");
-            if (obj2 is Type)
+            object columnType = column.GetExtended("ColumnType");
+            if (columnType is Type)
             {
-                Type type = (Type)obj2;
+                Type type = (Type)columnType;
                 if (type.IsSubclassOf(typeof(DataGridViewColumn))) return type;
             }
             return typeof(DataGridViewTextBoxColumn);
@@ -366,7 +356,7 @@ namespace PrilaNo.Gui
 
         public object GetRowAt(int index)
         {
-            if (((tempRows != null) && (0 <= index)) && (index < tempRows.Count)) return tempRows[index];
+            if (((rows != null) && (0 <= index)) && (index < rows.Count)) return rows[index];
             return null;
         }
 
@@ -423,11 +413,11 @@ namespace PrilaNo.Gui
             if ((dgInfo != null) && isVersionChange(dgInfo)) dgInfo = null;
             if ((dgInfo == null) && (defaultConfigGetter != null))
             {
-                Stream localsr = defaultConfigGetter();
-                if (localsr != null)
+                Stream defaultStream = defaultConfigGetter();
+                if (defaultStream != null)
                 {
-                    using (localsr)
-                        dgInfo = LoadColumnConfiguration(localsr);
+                    using (defaultStream)
+                        dgInfo = LoadColumnConfiguration(defaultStream);
                 }
             }
             if (dgInfo == null) return null;
@@ -496,13 +486,13 @@ namespace PrilaNo.Gui
                 int index = dataGrid.FirstDisplayedScrollingRowIndex;
                 if (index >= 0)
                 {
-                    int num2 = dataGrid.DisplayedRowCount(true);
-                    int num3 = Math.Min(index + num2, rows.Count);
+                    int displayedRowCount = dataGrid.DisplayedRowCount(true);
+                    int endRow = Math.Min(index + displayedRowCount, rows.Count);
                     int length = columns.Count;
-                    cacheValues = new object[length, num2];
+                    cacheValues = new object[length, displayedRowCount];
                     for (int j = 0; j < length; j++)
                     {
-                        for (int i = index; i < num3; i++)
+                        for (int i = index; i < endRow; i++)
                         {
                             try
                             {
@@ -536,13 +526,13 @@ namespace PrilaNo.Gui
         {
             if (defaultConfigGetter != null)
             {
-                using (Stream bStream = defaultConfigGetter())
+                using (Stream defaultStream = defaultConfigGetter())
                 {
-                    DataGridInfo dgInfo = LoadColumnConfiguration(bStream);
-                    tempColumnInfos = dgInfo != null ? dgInfo.ColumnsInfo : null;
+                    DataGridInfo dgInfo = LoadColumnConfiguration(defaultStream);
+                    columnInfos = dgInfo != null ? dgInfo.ColumnsInfo : null;
                     // Setting the name stops GetColumnInfos from reloading the user's file over
                     // the default just loaded.
-                    tempGridName = GridView.Name;
+                    columnInfosGridName = GridView.Name;
                     refreshColumns = true;
                     Synchronize();
                 }
@@ -592,9 +582,9 @@ namespace PrilaNo.Gui
                     {
                         try
                         {
-                            using (FileStream stream2 = File.Open(GetColumnConfigName(dataGrid.Name), FileMode.Create, FileAccess.Write))
+                            using (FileStream fileStream = File.Open(GetColumnConfigName(dataGrid.Name), FileMode.Create, FileAccess.Write))
                             {
-                                stream2.Write(bytesToWrite, 0, bytesToWrite.Length);
+                                fileStream.Write(bytesToWrite, 0, bytesToWrite.Length);
                             }
                             // This is recorded only after a successful write, so a failed write is
                             // tried again on the next tick.
@@ -616,16 +606,16 @@ namespace PrilaNo.Gui
         /// </summary>
         private void SyncColumn(DataGridViewColumn viewColumn, IGridColumn column)
         {
-            object obj2 = column.GetExtended("DisplayName");
-            if ((obj2 is string) && (viewColumn.HeaderText != ((string)obj2))) viewColumn.HeaderText = (string)obj2;
-            object obj3 = column.GetExtended("Alignment");
-            if (obj3 is DataGridViewContentAlignment)
+            object displayName = column.GetExtended("DisplayName");
+            if ((displayName is string) && (viewColumn.HeaderText != ((string)displayName))) viewColumn.HeaderText = (string)displayName;
+            object alignmentValue = column.GetExtended("Alignment");
+            if (alignmentValue is DataGridViewContentAlignment)
             {
-                DataGridViewContentAlignment alignment = (DataGridViewContentAlignment)obj3;
+                DataGridViewContentAlignment alignment = (DataGridViewContentAlignment)alignmentValue;
                 if ((alignment != viewColumn.DefaultCellStyle.Alignment) && (alignment != DataGridViewContentAlignment.NotSet)) viewColumn.DefaultCellStyle.Alignment = alignment;
             }
-            object obj4 = column.GetExtended("IsReadOnly");
-            if ((obj4 is bool) && (viewColumn.ReadOnly != ((bool)obj4))) viewColumn.ReadOnly = (bool)obj4;
+            object isReadOnly = column.GetExtended("IsReadOnly");
+            if ((isReadOnly is bool) && (viewColumn.ReadOnly != ((bool)isReadOnly))) viewColumn.ReadOnly = (bool)isReadOnly;
             viewColumn.Tag = column;
             foreach (IGridColumnExtension extension in extensions)
             {
@@ -657,7 +647,7 @@ namespace PrilaNo.Gui
                     DataGridViewColumn viewColumn;
                     // The saved layout applies to new columns, or to all columns after a reset.
                     // Reused columns keep whatever widths and order the user has set.
-                    bool flag = this.refreshColumns;
+                    bool applyLayout = this.refreshColumns;
                     if ((index < origColumns.Count) && (origColumns[index].GetType() == GetColumnType(column)) && (origColumns[index].Name == column.Name))
                     {
                         viewColumn = origColumns[index];
@@ -669,9 +659,9 @@ namespace PrilaNo.Gui
                         viewColumn = CreateColumn(column);
                         origColumns.Insert(index, viewColumn);
                         SyncColumn(viewColumn, column);
-                        flag = true;
+                        applyLayout = true;
                     }
-                    if (flag)
+                    if (applyLayout)
                     {
                         ColumnInfo columnInfo = GetColumnInfo(column.Name);
                         if (columnInfo != null) list.Add(new KeyValuePair<DataGridViewColumn, ColumnInfo>(viewColumn, columnInfo));
@@ -682,11 +672,11 @@ namespace PrilaNo.Gui
             while (origColumns.Count > index) origColumns.RemoveAt(origColumns.Count - 1);
             // Layout is applied only after the column set is complete, so DisplayIndex is checked
             // against the final count. An index not below that count is skipped.
-            foreach (KeyValuePair<DataGridViewColumn, ColumnInfo> pair2 in list)
+            foreach (KeyValuePair<DataGridViewColumn, ColumnInfo> pair in list)
             {
-                pair2.Key.Width = pair2.Value.Width;
-                pair2.Key.Visible = pair2.Value.Visible;
-                if (ApplyDisplayIndexOnNewColumns && (pair2.Value.Index < origColumns.Count)) pair2.Key.DisplayIndex = pair2.Value.Index;
+                pair.Key.Width = pair.Value.Width;
+                pair.Key.Visible = pair.Value.Visible;
+                if (ApplyDisplayIndexOnNewColumns && (pair.Value.Index < origColumns.Count)) pair.Key.DisplayIndex = pair.Value.Index;
             }
             this.refreshColumns = false;
             if (ColumnsConfigAutoSaveEnabled) SaveColumnConfiguration();
@@ -701,9 +691,9 @@ namespace PrilaNo.Gui
         {
             if ((DataLink != null) && (Browser != null))
             {
-                object obj2 = DataLink();
-                IList rows = Browser.GetRows(obj2);
-                IList<IGridColumn> columns = Browser.GetColumns(obj2);
+                object dataLink = DataLink();
+                IList rows = Browser.GetRows(dataLink);
+                IList<IGridColumn> columns = Browser.GetColumns(dataLink);
                 if (columns != null)
                 {
                     // Null columns take no grid slot, so they are dropped here too and grid column
@@ -713,14 +703,14 @@ namespace PrilaNo.Gui
                     if (rows != null)
                     {
                         int rowCount = dataGrid.RowCount;
-                        int num2 = rows.Count;
-                        if (rowCount != num2)
+                        int newRowCount = rows.Count;
+                        if (rowCount != newRowCount)
                         {
                             // When the count drops by more than a tenth, for example from 1000 to
                             // 850 (900 > 850), the rows are reset to zero before setting the new
                             // count. A smaller drop or any growth sets the count directly.
-                            if ((rowCount * 0.9) > num2) dataGrid.RowCount = 0;
-                            dataGrid.RowCount = num2;
+                            if ((rowCount * 0.9) > newRowCount) dataGrid.RowCount = 0;
+                            dataGrid.RowCount = newRowCount;
                         }
                     }
                     else
@@ -732,13 +722,13 @@ namespace PrilaNo.Gui
                 {
                     dataGrid.Columns.Clear();
                 }
-                dataGrid.Tag = obj2;
-                tempColumns = columns;
-                tempRows = rows;
-                if (!cacheIsValid(tempRows, tempColumns))
+                dataGrid.Tag = dataLink;
+                this.columns = columns;
+                this.rows = rows;
+                if (!cacheIsValid(rows, columns))
                 {
                     cacheValues = null;
-                    refreshCache(tempRows, tempColumns);
+                    refreshCache(rows, columns);
                     dataGrid.Invalidate();
                 }
             }
@@ -812,16 +802,16 @@ namespace PrilaNo.Gui
             }
             set
             {
-                foreach (DataGridViewRow c in dataGrid.Rows)
+                foreach (DataGridViewRow row in dataGrid.Rows)
                 {
-                    if (object.Equals(GetRowAt(c.Index), value))
+                    if (object.Equals(GetRowAt(row.Index), value))
                     {
                         dataGrid.ClearSelection();
-                        c.Selected = true;
+                        row.Selected = true;
                         // Scrolls so the selected row sits near the middle of the view. For
                         // example, row 100 with 20 rows shown gives first row 90. The result is
                         // never below 0.
-                        dataGrid.FirstDisplayedScrollingRowIndex = Math.Max(0, c.Index - (dataGrid.DisplayedRowCount(false) / 2));
+                        dataGrid.FirstDisplayedScrollingRowIndex = Math.Max(0, row.Index - (dataGrid.DisplayedRowCount(false) / 2));
                         break;
                     }
                 }
@@ -835,8 +825,8 @@ namespace PrilaNo.Gui
                 List<object> list = new List<object>();
                 foreach (DataGridViewRow row in dataGrid.SelectedRows)
                 {
-                    object obj2 = GetRowAt(row.Index);
-                    if (obj2 != null) list.Add(obj2);
+                    object data = GetRowAt(row.Index);
+                    if (data != null) list.Add(data);
                 }
                 return list;
             }
