@@ -18,15 +18,15 @@ namespace PrilaNo.Gui {
 	public class DataGridExport {
 		#region CSV
 		// экспорт в файл
-		static public void ExportToCSV(string fileName, DataGridViewSynchronizer gridView) {
-			object tempDataLink = gridView.DataLink();
+		static public void ExportToCSV(string fileName, DataGridViewSynchronizer sync) {
+			object dataLink = sync.DataLink();
 
-			IGridBrowser browser = gridView.Browser;
-			IList<IGridColumn> tempColumns = browser.GetColumns(tempDataLink);
-			IList tempRows = browser.GetRows(tempDataLink);
+			IGridBrowser browser = sync.Browser;
+			IList<IGridColumn> columns = browser.GetColumns(dataLink);
+			IList rows = browser.GetRows(dataLink);
 			// Each '/' in the file name becomes '.', so a caption containing a slash can be used
 			// directly as the file name.
-			ExportToCSV(fileName.Replace('/', '.'), tempColumns, tempRows);
+			ExportToCSV(fileName.Replace('/', '.'), columns, rows);
 		}
 
 		/// <summary>
@@ -34,10 +34,10 @@ namespace PrilaNo.Gui {
 		/// last one, is followed by a tab. The output is UTF-16 and an existing file is
 		/// overwritten.
 		/// </summary>
-		static public void ExportToCSV(string fileName, IEnumerable<IGridColumn> tempColumns, IEnumerable tempRows) {
+		static public void ExportToCSV(string fileName, IEnumerable<IGridColumn> columns, IEnumerable rows) {
 			using (StreamWriter textWriter = new StreamWriter(fileName, false, System.Text.Encoding.Unicode)) {
 				StringBuilder line = new StringBuilder();
-				foreach (IGridColumn column in tempColumns) {
+				foreach (IGridColumn column in columns) {
 					// A null column takes no place, as in the grid.
 					if (column == null) continue;
 					line.Append(String.Format("{0}\t", column.Name));
@@ -46,12 +46,12 @@ namespace PrilaNo.Gui {
 				// Row numbers start at 1. A SimpleNumberColumn shows this counter in place of a
 				// value read from the row.
 				int index = 1;
-				foreach (object row in tempRows) {
+				foreach (object row in rows) {
 					// line
 					line = new StringBuilder();
-					foreach (IGridColumn column in tempColumns) {
+					foreach (IGridColumn column in columns) {
 						if (column == null) continue;
-						object value = new object();
+						object value;
 						if (column is SimpleNumberColumn) {
 							value = index;
 						}
@@ -69,21 +69,21 @@ namespace PrilaNo.Gui {
 
 		#endregion
 		#region ExcelML
-		static public void ExportToExcelML(string fileName, DataGridViewSynchronizer gridView) {
-			ExportToExcelML(fileName, "", gridView);
+		static public void ExportToExcelML(string fileName, DataGridViewSynchronizer sync) {
+			ExportToExcelML(fileName, "", sync);
 		}
 
-		static public void ExportToExcelML(string fileName, IEnumerable<IGridColumn> tempColumns, IEnumerable tempRows) {
-			ExportToExcelML(fileName, "", tempColumns, tempRows);
+		static public void ExportToExcelML(string fileName, IEnumerable<IGridColumn> columns, IEnumerable rows) {
+			ExportToExcelML(fileName, "", columns, rows);
 		}
 
-		static public void ExportToExcelML(string fileName, string title, DataGridViewSynchronizer gridView) {
-			object tempDataLink = gridView.DataLink();
+		static public void ExportToExcelML(string fileName, string title, DataGridViewSynchronizer sync) {
+			object dataLink = sync.DataLink();
 
-			IGridBrowser browser = gridView.Browser;
-			IList<IGridColumn> tempColumns = browser.GetColumns(tempDataLink);
-			IList tempRows = browser.GetRows(tempDataLink);
-			ExportToExcelML(fileName, title, tempColumns, tempRows);
+			IGridBrowser browser = sync.Browser;
+			IList<IGridColumn> columns = browser.GetColumns(dataLink);
+			IList rows = browser.GetRows(dataLink);
+			ExportToExcelML(fileName, title, columns, rows);
 		}
 
 		/// <summary>
@@ -91,7 +91,7 @@ namespace PrilaNo.Gui {
 		/// office meta tags. Opening it in Excel gives a sheet named after the file without its
 		/// extension.
 		/// </summary>
-		static public void ExportToExcelML(string fileName, string title, IEnumerable<IGridColumn> tempColumns, IEnumerable tempRows) {
+		static public void ExportToExcelML(string fileName, string title, IEnumerable<IGridColumn> columns, IEnumerable rows) {
 			using (XmlTextWriter writer = new XmlTextWriter(fileName, Encoding.Unicode)) {
 				writer.Formatting = Formatting.Indented;
 				writer.WriteStartElement("html", "http://www.w3.org/TR/REC-html40");
@@ -136,52 +136,52 @@ namespace PrilaNo.Gui {
 				writer.WriteEndElement();
 				#endregion
 				// The numeric font size 14 takes the int overload, which writes "font-size:14pt".
-				ExportToHTML(writer, 14, title, tempColumns, tempRows);
+				ExportToHTML(writer, 14, title, columns, rows);
 				writer.WriteEndElement();
 			}
 		}
 		#endregion
 		#region HTML
-		static public void ExportToHTML(string fileName, DataGridViewSynchronizer gridView) {
-			ExportToHTML(fileName, HtmlFontSize.xx_small, "", gridView);
+		static public void ExportToHTML(string fileName, DataGridViewSynchronizer sync) {
+			ExportToHTML(fileName, HtmlFontSize.xx_small, "", sync);
 		}
-		static public void ExportToHTML(string fileName, IEnumerable<IGridColumn> tempColumns, IEnumerable tempRows) {
-			ExportToHTML(fileName, HtmlFontSize.xx_small, "", tempColumns, tempRows);
+		static public void ExportToHTML(string fileName, IEnumerable<IGridColumn> columns, IEnumerable rows) {
+			ExportToHTML(fileName, HtmlFontSize.xx_small, "", columns, rows);
 		}
-		static public void ExportToHTML(string fileName, string title, DataGridViewSynchronizer gridView) {
-			ExportToHTML(fileName, HtmlFontSize.xx_small, title, gridView);
+		static public void ExportToHTML(string fileName, string title, DataGridViewSynchronizer sync) {
+			ExportToHTML(fileName, HtmlFontSize.xx_small, title, sync);
 		}
-	static private void ExportToHTML(XmlTextWriter writer, IEnumerable<IGridColumn> tempColumns, IEnumerable tempRows) {
-			ExportToHTML(writer, 10, "", tempColumns, tempRows);
+	static private void ExportToHTML(XmlTextWriter writer, IEnumerable<IGridColumn> columns, IEnumerable rows) {
+			ExportToHTML(writer, 10, "", columns, rows);
 		}
-	static public void ExportToHTML(string fileName, HtmlFontSize fontSize, string title, DataGridViewSynchronizer gridView) {
-			object tempDataLink = gridView.DataLink();
+	static public void ExportToHTML(string fileName, HtmlFontSize fontSize, string title, DataGridViewSynchronizer sync) {
+			object dataLink = sync.DataLink();
 
-			IGridBrowser browser = gridView.Browser;
-			IList<IGridColumn> tempColumns = browser.GetColumns(tempDataLink);
-			IList tempRows = browser.GetRows(tempDataLink);
-			ExportToHTML(fileName, fontSize, title, tempColumns, tempRows);
+			IGridBrowser browser = sync.Browser;
+			IList<IGridColumn> columns = browser.GetColumns(dataLink);
+			IList rows = browser.GetRows(dataLink);
+			ExportToHTML(fileName, fontSize, title, columns, rows);
 
     }
-		static public void ExportToHTML(string fileName, int fontSize, string title, DataGridViewSynchronizer gridView) {
-			object tempDataLink = gridView.DataLink();
+		static public void ExportToHTML(string fileName, int fontSize, string title, DataGridViewSynchronizer sync) {
+			object dataLink = sync.DataLink();
 
-			IGridBrowser browser = gridView.Browser;
-			IList<IGridColumn> tempColumns = browser.GetColumns(tempDataLink);
-			IList tempRows = browser.GetRows(tempDataLink);
-			ExportToHTML(fileName, fontSize, title, tempColumns, tempRows);
+			IGridBrowser browser = sync.Browser;
+			IList<IGridColumn> columns = browser.GetColumns(dataLink);
+			IList rows = browser.GetRows(dataLink);
+			ExportToHTML(fileName, fontSize, title, columns, rows);
 
     }
 
-		static public void ExportToHTML(string fileName, string title, IEnumerable<IGridColumn> tempColumns, IEnumerable tempRows) {
-			ExportToHTML(fileName, HtmlFontSize.xx_small, title, tempColumns, tempRows);
+		static public void ExportToHTML(string fileName, string title, IEnumerable<IGridColumn> columns, IEnumerable rows) {
+			ExportToHTML(fileName, HtmlFontSize.xx_small, title, columns, rows);
 		}
 		/// <summary>
 		/// The order of these names must match the HtmlFontSize enum, because the enum value is
 		/// used as the array index. For example, medium = 4 gives "medium".
 		/// </summary>
 		static string[] htmlFontSize = { "xx-small", "x-small", "small", "smaller", "medium", "large", "larger", "x-large", "xx-large" };
-		static public void ExportToHTML(string fileName, HtmlFontSize fontSize, string title, IEnumerable<IGridColumn> tempColumns, IEnumerable tempRows) {
+		static public void ExportToHTML(string fileName, HtmlFontSize fontSize, string title, IEnumerable<IGridColumn> columns, IEnumerable rows) {
 			using (XmlTextWriter writer = new XmlTextWriter(fileName, Encoding.Unicode)) {
 				writer.WriteStartElement("html");
 				writer.WriteStartElement("body");
@@ -192,12 +192,12 @@ namespace PrilaNo.Gui {
 					writer.WriteElementString("title", title);
 					writer.WriteEndElement();
 				}
-				ExportToHTML(writer, fontSize, title, tempColumns, tempRows);
+				ExportToHTML(writer, fontSize, title, columns, rows);
 				writer.WriteEndElement();
 				writer.WriteEndElement();
 			}
 		}
-		static public void ExportToHTML(string fileName, int fontSize, string title, IEnumerable<IGridColumn> tempColumns, IEnumerable tempRows) {
+		static public void ExportToHTML(string fileName, int fontSize, string title, IEnumerable<IGridColumn> columns, IEnumerable rows) {
 			using (XmlTextWriter writer = new XmlTextWriter(fileName, Encoding.Unicode)) {
 				writer.WriteStartElement("html");
 				writer.WriteStartElement("body");
@@ -206,25 +206,25 @@ namespace PrilaNo.Gui {
 					writer.WriteElementString("title", title);
 					writer.WriteEndElement();
 				}
-				ExportToHTML(writer, fontSize, title, tempColumns, tempRows);
+				ExportToHTML(writer, fontSize, title, columns, rows);
 				writer.WriteEndElement();
 				writer.WriteEndElement();
 			}
 		}
-	static private void ExportToHTML(XmlTextWriter writer, HtmlFontSize fontSize, string title, IEnumerable<IGridColumn> tempColumns, IEnumerable tempRows) {
+	static private void ExportToHTML(XmlTextWriter writer, HtmlFontSize fontSize, string title, IEnumerable<IGridColumn> columns, IEnumerable rows) {
 			// Any cast outside 0..8 throws IndexOutOfRangeException here.
 			string fontSizeAttributeValue = String.Format("font-size:{0}", htmlFontSize[(int)fontSize]);
-			ExportToHTML(writer, fontSizeAttributeValue, title, tempColumns, tempRows);
+			ExportToHTML(writer, fontSizeAttributeValue, title, columns, rows);
 		}
-		static private void ExportToHTML(XmlTextWriter writer, int fontSize, string title, IEnumerable<IGridColumn> tempColumns, IEnumerable tempRows) {
+		static private void ExportToHTML(XmlTextWriter writer, int fontSize, string title, IEnumerable<IGridColumn> columns, IEnumerable rows) {
 			string fontSizeAttributeValue = String.Format("font-size:{0}pt",fontSize);
-			ExportToHTML(writer, fontSizeAttributeValue, title, tempColumns, tempRows);
+			ExportToHTML(writer, fontSizeAttributeValue, title, columns, rows);
 		}
 		/// <summary>
 		/// Writes an h5 with the title, then a table with a header row of display names and one row
 		/// per data item.
 		/// </summary>
-		static private void ExportToHTML(XmlTextWriter writer, string fontSizeAttributeValue, string title, IEnumerable<IGridColumn> tempColumns, IEnumerable tempRows) {
+		static private void ExportToHTML(XmlTextWriter writer, string fontSizeAttributeValue, string title, IEnumerable<IGridColumn> columns, IEnumerable rows) {
 			writer.Formatting = Formatting.Indented;
 			writer.WriteElementString("h5", title);
 
@@ -237,7 +237,7 @@ namespace PrilaNo.Gui {
 			writer.WriteAttributeString("align", "center");
 			writer.WriteAttributeString("valign", "middle");
 
-			foreach (IGridColumn column in tempColumns) {
+			foreach (IGridColumn column in columns) {
 				// A null column takes no place, as in the grid.
 				if (column == null) continue;
 				// 1. имя колоноки получаем из колонки
@@ -253,7 +253,7 @@ namespace PrilaNo.Gui {
 
 			// Row numbering starts at 1, the same as in the CSV export.
 			int index = 1;
-			foreach (object row in tempRows) {
+			foreach (object row in rows) {
 				#region line
 				writer.WriteStartElement("tr");
 				writer.WriteAttributeString("align", "left");
@@ -261,9 +261,8 @@ namespace PrilaNo.Gui {
 
 				object value;
 				object vBackColor, vFontColor;
-				foreach (IGridColumn column in tempColumns) {
+				foreach (IGridColumn column in columns) {
 					if (column == null) continue;
-					value = new object();
 					if (column is SimpleNumberColumn) {
 						value = index;
 					}
@@ -321,32 +320,32 @@ namespace PrilaNo.Gui {
 					List<string> styles = new List<string>();
 					vBackColor = column.GetExtended("CellsBackColor");
 					if (vBackColor != null) {
-						Color? eventColor = null;
+						Color? color = null;
 						// The cell colour comes from a per-row getter, either Getter<Color,
 						// object> or Getter<Color?, object>. A getter that returns null writes no
 						// colour.
 						if (vBackColor is Getter<Color, object>) {
-							eventColor = ((Getter<Color, object>)vBackColor)(row);
+							color = ((Getter<Color, object>)vBackColor)(row);
 						}
 						if (vBackColor is Getter<Color?, object>) {
-							eventColor = ((Getter<Color?, object>)vBackColor)(row);
+							color = ((Getter<Color?, object>)vBackColor)(row);
 						}
-						if (eventColor.HasValue) {
+						if (color.HasValue) {
 							// A known name such as "Red", or otherwise "#RRGGBB".
-							styles.Add(String.Format("background-color:{0}", ColorTranslator.ToHtml(eventColor.Value)));
+							styles.Add(String.Format("background-color:{0}", ColorTranslator.ToHtml(color.Value)));
 						}
 					}
 					vFontColor = column.GetExtended("CellsFontColor");
 					if (vFontColor != null) {
-						Color? eventColor = null;
+						Color? color = null;
 						if (vFontColor is Getter<Color, object>) {
-							eventColor = ((Getter<Color, object>)vFontColor)(row);
+							color = ((Getter<Color, object>)vFontColor)(row);
 						}
 						if (vFontColor is Getter<Color?, object>) {
-							eventColor = ((Getter<Color?, object>)vFontColor)(row);
+							color = ((Getter<Color?, object>)vFontColor)(row);
 						}
-						if (eventColor.HasValue) {
-							styles.Add(String.Format("color:{0}", ColorTranslator.ToHtml(eventColor.Value)));
+						if (color.HasValue) {
+							styles.Add(String.Format("color:{0}", ColorTranslator.ToHtml(color.Value)));
 						}
 					}
 					// Both colours go into the cell's one style attribute.
