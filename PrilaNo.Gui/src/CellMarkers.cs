@@ -36,10 +36,10 @@ namespace PrilaNo.Gui
 
                     // A nullable getter that returns null leaves the grid's own back colour in
                     // place.
-                    Getter<Color?, object> notNullBackGetter = column.GetExtended("CellsBackColor") as Getter<Color?, object>;
-                    if (notNullBackGetter != null)
+                    Getter<Color?, object> nullableBackGetter = column.GetExtended("CellsBackColor") as Getter<Color?, object>;
+                    if (nullableBackGetter != null)
                     {
-                        Color? color = notNullBackGetter(sync.GetRowAt(e.RowIndex));
+                        Color? color = nullableBackGetter(sync.GetRowAt(e.RowIndex));
 
                         if (color.HasValue)
                             e.CellStyle.BackColor = color.Value;
@@ -62,17 +62,17 @@ namespace PrilaNo.Gui
 
                     // Same lookup order as for back colour, but keyed on "CellsFontColor" and
                     // applied to the fore colour.
-                    Getter<Color, object> backGetter = column.GetExtended("CellsFontColor") as Getter<Color, object>;
-                    if (backGetter != null)
+                    Getter<Color, object> fontGetter = column.GetExtended("CellsFontColor") as Getter<Color, object>;
+                    if (fontGetter != null)
                     {
-                        e.CellStyle.ForeColor = backGetter(sync.GetRowAt(e.RowIndex));
+                        e.CellStyle.ForeColor = fontGetter(sync.GetRowAt(e.RowIndex));
                         return;
                     }
 
-                    Getter<Color?, object> notNullBackGetter = column.GetExtended("CellsFontColor") as Getter<Color?, object>;
-                    if (notNullBackGetter != null)
+                    Getter<Color?, object> nullableFontGetter = column.GetExtended("CellsFontColor") as Getter<Color?, object>;
+                    if (nullableFontGetter != null)
                     {
-                        Color? color = notNullBackGetter(sync.GetRowAt(e.RowIndex));
+                        Color? color = nullableFontGetter(sync.GetRowAt(e.RowIndex));
 
                         if (color.HasValue)
                             e.CellStyle.ForeColor = color.Value;

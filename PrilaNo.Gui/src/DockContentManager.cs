@@ -305,21 +305,21 @@ namespace PrilaNo.Gui {
 		}
 		public void NewSaveConfiguration(string commonFileName) {
 			ConfigHolder holder = new ConfigHolder();
-			bool nax = false;
+			bool changed = false;
 
 			try {
-				if (commonFileName == null) throw new ArgumentNullException("xmlFileName");
+				if (commonFileName == null) throw new ArgumentNullException("commonFileName");
 				using (MemoryStream s = new MemoryStream()) {
 					dockPanel.SaveAsXml(s, Encoding.UTF8);
 					byte[] result = s.ToArray();
-					bool twin = false;
+					bool same = false;
 					// The new snapshot equals the cached one only when the lengths match and every
 					// byte matches.
 					if (cacheLayout != null && cacheLayout.Length == result.Length) {
-						twin = true;
+						same = true;
 						for (int i = 0; i < result.Length; i++)
 							if (result[i] != cacheLayout[i]) {
-								twin = false;
+								same = false;
 								break;
 							}
 					}
@@ -331,9 +331,9 @@ namespace PrilaNo.Gui {
 					// can be stored as a string in the holder.
 					xml = doc.DocumentElement.OuterXml;
 					holder.LayoutConfig = new XmlSerialization2.XmlStringHolder(xml);
-					if (!twin) {
+					if (!same) {
 						cacheLayout = result;
-						nax = true;
+						changed = true;
 					}
 				}
 
@@ -359,13 +359,13 @@ namespace PrilaNo.Gui {
 
 					if (!mf.Equals(cacheMain)) {
 						cacheMain = mf;
-						nax = true;
+						changed = true;
 					}
 				}
 
 				// The file is rewritten only when the layout or the geometry changed, so most
 				// timer ticks write nothing.
-				if (nax)
+				if (changed)
 					XmlSerialization2.Save(holder, commonFileName);
 
 			} catch (Exception err) {
@@ -432,16 +432,16 @@ namespace PrilaNo.Gui {
 				using (MemoryStream s = new MemoryStream()) {
 					dockPanel.SaveAsXml(s, Encoding.UTF8);
 					byte[] result = s.ToArray();
-					bool twin = false;
+					bool same = false;
 					if (cacheLayout != null && cacheLayout.Length == result.Length) {
-						twin = true;
+						same = true;
 						for (int i = 0; i < result.Length; i++)
 							if (result[i] != cacheLayout[i]) {
-								twin = false;
+								same = false;
 								break;
 							}
 					}
-					if (!twin) {
+					if (!same) {
 						// OpenWrite does not truncate, so deleting first stops a shorter layout
 						// from keeping old trailing bytes.
 						if (File.Exists(xmlFileName)) File.Delete(xmlFileName);

@@ -25,7 +25,7 @@ namespace PrilaNo.Gui
 		Pen framePen = Pens.Transparent;
 		object instance;
 		public GetInstanceHandler InstanceHandler;
-		bool isWhoChangedValue;
+		bool isValueChangedOutside;
 		PaintRegion paintRegion;
 		public GetPropertyDescriptorHandler PropertyDescriptorHandler;
 		Hashtable storageDescriptor = new Hashtable();
@@ -124,7 +124,7 @@ namespace PrilaNo.Gui
 				EditorService.Close();
 				editor = null;
 				// Clears the marker that shows the value was changed from outside during the edit.
-				isWhoChangedValue = false;
+				isValueChangedOutside = false;
 				if (isFocused) {
 					this.Focus();
 				}
@@ -256,7 +256,7 @@ namespace PrilaNo.Gui
 					// External change during an edit: flag it so FramePen draws orange, and
 					// repaint.
 					if (EditorService != null && IsMustShowEditor == true) {
-						isWhoChangedValue = true;
+						isValueChangedOutside = true;
 						this.Invalidate();
 					}
 					if (EditorService == null && IsMustShowEditor == false) {
@@ -336,7 +336,7 @@ namespace PrilaNo.Gui
 			{
 				// Orange frame only while the edit is still active and the value changed from
 				// outside.
-				if (isWhoChangedValue && IsMustShowEditor) {
+				if (isValueChangedOutside && IsMustShowEditor) {
 					return Pens.DarkOrange;
 				}
 				return framePen;

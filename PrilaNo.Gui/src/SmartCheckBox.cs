@@ -142,26 +142,26 @@ namespace PrilaNo.Gui
 		/// </summary>
 		void timer_Tick(object sender, EventArgs e)
 		{
-			bool lupd=true;
+			bool isUpToDate=true;
 			if (component != null)
 			{
 				bool? newValue = getBoolValue (descriptor.GetValue (component));
 				if (newValue == null)
 				{
 					if (prevValue != null)
-						lupd=false;
+						isUpToDate=false;
 
 				}
 				else if (prevValue == null)
 				{
-					lupd = false;
+					isUpToDate = false;
 				}
 				else if (newValue == true && prevValue == false || newValue == false && prevValue == true)
 				{
-					lupd = false;
+					isUpToDate = false;
 				}
 					
-				if (!lupd)
+				if (!isUpToDate)
 				{
 				prevValue = newValue;
 				display (); 
