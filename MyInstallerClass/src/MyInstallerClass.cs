@@ -63,25 +63,25 @@ public class MyInstallerClass : Installer
     public void RegisterServer(bool is_install)
     {
         //Extract local path of installation of files from what was entered into the embedded context.parameters variable "install_path"
-        string t = (string)this.Parent.Context.Parameters["install_path"];
+        string installPath = this.Parent.Context.Parameters["install_path"];
         // With no install_path parameter nothing runs and no error is raised.
-        if (t != null)
+        if (installPath != null)
         {
             //Create a process variable object to execute the Uninstall or Install batch files
             System.Diagnostics.ProcessStartInfo processInfo = new System.Diagnostics.ProcessStartInfo();
-            System.Diagnostics.Process process1 = new System.Diagnostics.Process();
+            System.Diagnostics.Process process = new System.Diagnostics.Process();
 
             //Assign the batch file information to it and start the process
-            processInfo.FileName = t + "Uninstall.bat";
-            processInfo.WorkingDirectory = t;
-            process1.StartInfo = processInfo;
+            processInfo.FileName = installPath + "Uninstall.bat";
+            processInfo.WorkingDirectory = installPath;
+            process.StartInfo = processInfo;
 
             // This first run is outside any try, so if Uninstall.bat cannot be started the
             // exception leaves Commit or Uninstall.
-            process1.Start();
+            process.Start();
             // Each script must finish before the next starts, because the scripts run in a fixed
             // order.
-            process1.WaitForExit();
+            process.WaitForExit();
 
             if (is_install)
             {
@@ -91,12 +91,12 @@ public class MyInstallerClass : Installer
                 {
                     // The same process object is reused, and each start needs the previous run to
                     // have ended.
-                    processInfo.FileName = t + "Install-as-exe.bat";
-                    processInfo.WorkingDirectory = t;
-                    process1.StartInfo = processInfo;
+                    processInfo.FileName = installPath + "Install-as-exe.bat";
+                    processInfo.WorkingDirectory = installPath;
+                    process.StartInfo = processInfo;
 
-                    process1.Start();
-                    process1.WaitForExit();
+                    process.Start();
+                    process.WaitForExit();
                 }
                 catch (System.Exception)
                 {
@@ -105,12 +105,12 @@ public class MyInstallerClass : Installer
                 //Delete all the temporary files in the tmp_files folder.
                 try
                 {
-                    processInfo.FileName = t + "removealltempfiles.bat";
-                    processInfo.WorkingDirectory = t;
-                    process1.StartInfo = processInfo;
+                    processInfo.FileName = installPath + "removealltempfiles.bat";
+                    processInfo.WorkingDirectory = installPath;
+                    process.StartInfo = processInfo;
 
-                    process1.Start();
-                    process1.WaitForExit();
+                    process.Start();
+                    process.WaitForExit();
                 }
                 catch (System.Exception)
                 {
