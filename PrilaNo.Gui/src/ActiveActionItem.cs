@@ -36,7 +36,7 @@ namespace PrilaNo.Gui
 				// The empty argument array matches the parameterless method found below.
 				MethodInfo method = GetMethodInfo();
 				if (method != null)
-					method.Invoke(document, new Type[] {} );
+					method.Invoke(document, new object[] {} );
 			}
 		}
 
@@ -52,21 +52,21 @@ namespace PrilaNo.Gui
 			try 
 			{
 				MethodInfo[] methods = document.GetType().GetMethods(BindingFlags.Instance|BindingFlags.Public|BindingFlags.NonPublic);
-				MethodInfo method1 = null;
+				MethodInfo found = null;
 				foreach(MethodInfo method in methods)
 				{
 					if (method.Name == methodName && method.GetParameters().Length == 0)
 					{
-						method1 = method;
+						found = method;
 						break;
 					}
 				}
-				if (method1 == null)
+				if (found == null)
 				{
 					Trace.WriteLine(new Exception(String.Format("В объекте '{0}' нет метода '{1}'", document, methodName)));
 					return null;
 				}
-				return method1;
+				return found;
 			}
 			catch (Exception ex)
 			{

@@ -70,7 +70,7 @@ namespace PrilaNo.Gui
 			this.перезагрузитьToolStripMenuItem.Click += new System.EventHandler(this.перезагрузитьToolStripMenuItem_Click);
 
 			statusLabel = label;
-			statusLabel.MouseDown += toolStripStatusLabel4_MouseDown;
+			statusLabel.MouseDown += statusLabel_MouseDown;
 
 		}
 
@@ -181,7 +181,7 @@ namespace PrilaNo.Gui
 			}
 		}
 
-		void toolStripStatusLabel4_MouseDown(object sender, MouseEventArgs e)
+		void statusLabel_MouseDown(object sender, MouseEventArgs e)
 		{
 			if (e.Button == MouseButtons.Right)
 			{

@@ -9,13 +9,13 @@ namespace PrilaNo.Gui
 		public static bool IsFailed(DataGrid grid)
 		{
 			// Reads a non-public Control state bit by reflection. Repair clears the same bit.
-			return (bool)typeof(Control).GetMethod("GetState", (BindingFlags.Instance|BindingFlags.NonPublic)).Invoke(grid, new object[]{(int)0x400000});
+			return (bool)typeof(Control).GetMethod("GetState", (BindingFlags.Instance|BindingFlags.NonPublic)).Invoke(grid, new object[]{0x400000});
 		}
 		public static void Repair(DataGrid grid)
 		{
 			// If Control has no such method, GetMethod returns null and this call throws.
 			typeof(Control).GetMethod("SetState", (BindingFlags.Instance | BindingFlags.NonPublic)
-				).Invoke(grid, new object[] {(int)0x400000, false }
+				).Invoke(grid, new object[] {0x400000, false }
 						);
 		}
 	}

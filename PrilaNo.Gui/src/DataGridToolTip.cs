@@ -17,7 +17,7 @@ namespace PrilaNo.Gui
             this.dataGrid = dataGrid;
             // Both events refresh the text, so it follows the mouse across headers while the
             // pointer stays on the grid.
-            this.dataGrid.MouseHover += new EventHandler(dataGrid_Action);
+            this.dataGrid.MouseHover += new EventHandler(dataGrid_MouseHover);
             this.dataGrid.MouseMove += new MouseEventHandler(dataGrid_MouseMove);
 
             toolTip.AutoPopDelay = 5000;
@@ -26,19 +26,19 @@ namespace PrilaNo.Gui
             toolTip.ShowAlways = true;
         }
 
-        private void Action()
+        private void UpdateToolTip()
         {
             toolTip.SetToolTip(dataGrid, GetTooltipText());
         }
 
-        private void dataGrid_Action(object sender, System.EventArgs e)
+        private void dataGrid_MouseHover(object sender, System.EventArgs e)
         {
-            Action();
+            UpdateToolTip();
         }
 
         private void dataGrid_MouseMove(object sender, MouseEventArgs e)
         {
-            Action();
+            UpdateToolTip();
         }
 
 		/// <summary>

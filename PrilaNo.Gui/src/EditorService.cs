@@ -45,14 +45,14 @@ namespace PrilaNo.Gui
 
 		}
 
-		public static string ArrayToString (int [] mas)
+		public static string ArrayToString (int [] array)
 		{
-			string a = "";
-			foreach (int i in mas)
+			string result = "";
+			foreach (int i in array)
 			{
-				a = a + i.ToString() + " ";
+				result = result + i.ToString() + " ";
 			}
-			return a;
+			return result;
 		}
 
 		private void button_Click (object sender, EventArgs e)

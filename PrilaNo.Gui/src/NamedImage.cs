@@ -43,8 +43,8 @@ namespace PrilaNo.Gui
                     {
                         // The image name is the last dotted part before the extension, e.g.
                         // "App.Images.Save.png" gives "Save".
-                        string[] txtArray = Path.GetFileNameWithoutExtension(name).Split('.');
-                        string imageName = txtArray[txtArray.Length - 1];
+                        string[] parts = Path.GetFileNameWithoutExtension(name).Split('.');
+                        string imageName = parts[parts.Length - 1];
                         // A resource that fails to load is traced and skipped, so the result may
                         // have fewer images than matched.
                         Image image;

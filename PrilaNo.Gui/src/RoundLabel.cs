@@ -40,7 +40,7 @@ namespace PrilaNo.Gui
                 label.Text = "";
                 return;
             }
-            if (isRoudable(descriptor.PropertyType)) {
+            if (isRoundable(descriptor.PropertyType)) {
                 if (val == null)
                 {
                     label.Text = "";
@@ -122,7 +122,7 @@ namespace PrilaNo.Gui
             }
         }
 
-        private bool isRoudable(Type t)
+        private bool isRoundable(Type t)
         {
             // Only double, int and float are rounded; other numeric and nullable types are shown
             // as text.

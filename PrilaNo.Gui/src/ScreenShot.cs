@@ -34,24 +34,24 @@ namespace PrilaNo.Gui
             Rectangle rect = new Rectangle(GetControlCoord(control), control.Size);
             Point point = new Point(rect.X + displacement.X, rect.Y + displacement.Y);
 
-            GraphicsState tState = g.Save();
+            GraphicsState state = g.Save();
             g.TranslateTransform(point.X,point.Y);
             g.RotateTransform(arrowAngle);
-            // For a 12 px font, height is 18 and half_height is 6, so the arrow base is 12 px
+            // For a 12 px font, height is 18 and halfBase is 6, so the arrow base is 12 px
             // wide.
             int height = (int) (font.GetHeight(g)*1.5);
-            int half_height = height/3;
+            int halfBase = height/3;
 
             Point[] arrow = new Point[] { new Point(0, 0),
-                new Point(-half_height,-height),
-                new Point(half_height,-height),
+                new Point(-halfBase,-height),
+                new Point(halfBase,-height),
                 new Point(0,0)
             };
             g.FillPolygon(brush,arrow);
             StringFormat format = DrawingHlp.CreateStringFormat(StringAlignment.Center, StringAlignment.Far);
             g.DrawString(caption, font, brush, new Point(0, - height), format);
             // Restoring undoes the translate and rotate, so later drawing on g is unaffected.
-            g.Restore(tState);
+            g.Restore(state);
             format.Dispose();
             g.Dispose();
         }
@@ -80,10 +80,10 @@ namespace PrilaNo.Gui
             // The ellipse is 2 px narrower and 4 px shorter than the measured text and is centred
             // on the frame.
             size = new SizeF(size.Width - 2, size.Height - 4);
-            RectangleF r2 = new RectangleF(
+            RectangleF ellipse = new RectangleF(
                 rect.X + rect.Width / 2 - size.Width / 2 - 0.5f,
                 rect.Y + (rect.Height / 2 - size.Height / 2), size.Width, size.Height);
-            gr.FillEllipse(backgroundBrush, r2);
+            gr.FillEllipse(backgroundBrush, ellipse);
             StringFormat fmt = DrawingHlp.CreateStringFormat(StringAlignment.Center, StringAlignment.Center);
             gr.DrawString(caption, font, captionBrush, rect, fmt);
             fmt.Dispose();
@@ -92,8 +92,8 @@ namespace PrilaNo.Gui
 
         public void DrawPicture(Bitmap picture, Point coord)
         {
-            using (Graphics gr1 = Graphics.FromImage(bitmap))
-                gr1.DrawImage(picture, coord);
+            using (Graphics gr = Graphics.FromImage(bitmap))
+                gr.DrawImage(picture, coord);
         }
 
         /// <summary>
@@ -102,9 +102,9 @@ namespace PrilaNo.Gui
         /// </summary>
         public Point GetControlCoord(Control control)
         {
-            Point p1 = DrawingHlp.GetControlLocation(ScreenControl);
-            Point ptCntr = DrawingHlp.GetControlLocation(control);
-            return new Point(ptCntr.X - p1.X, ptCntr.Y - p1.Y);
+            Point screenControlLocation = DrawingHlp.GetControlLocation(ScreenControl);
+            Point controlLocation = DrawingHlp.GetControlLocation(control);
+            return new Point(controlLocation.X - screenControlLocation.X, controlLocation.Y - screenControlLocation.Y);
         }
 
         private static Point PointToWindow(Control c, Point p)
@@ -144,15 +144,15 @@ namespace PrilaNo.Gui
                     // children last, over their siblings.
                     for (int i = control.Controls.Count - 1; i >= 0; i--)
                     {
-                        Control control2 = control.Controls[i];
-                        if (control2.Visible)
+                        Control child = control.Controls[i];
+                        if (child.Visible)
                         {
-                            Point delta = PointToWindow(control, control2.Location);
-                            g.TranslateTransform((float)delta.X, (float)delta.Y);
-                            PrintControl(control2, g);
+                            Point delta = PointToWindow(control, child.Location);
+                            g.TranslateTransform(delta.X, delta.Y);
+                            PrintControl(child, g);
                             // Undoing the translation restores the parent's origin before the next
                             // sibling.
-                            g.TranslateTransform(-((float)delta.X), -((float)delta.Y));
+                            g.TranslateTransform(-delta.X, -delta.Y);
                         }
                     }
                 }
@@ -186,10 +186,10 @@ namespace PrilaNo.Gui
         {
             SaveFileDialog saveFileDialog = new SaveFileDialog();
             saveFileDialog.AddExtension = true;
-            DateTime tdy = DateTime.Today;
+            DateTime today = DateTime.Today;
             // The default name is the control name, day, month and year joined by underscores,
             // without leading zeros.
-            saveFileDialog.FileName = String.Format("{0}_{1}_{2}_{3}",ScreenControl.Name , tdy.Day , tdy.Month , tdy.Year);
+            saveFileDialog.FileName = String.Format("{0}_{1}_{2}_{3}",ScreenControl.Name , today.Day , today.Month , today.Year);
             saveFileDialog.Filter = "(*.png)|*.png|All files (*.*)|*.*";
             try
             {

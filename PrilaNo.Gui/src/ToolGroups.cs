@@ -20,13 +20,13 @@ namespace PrilaNo.Gui
         {
             get
             {
-                ArrayList tls = new ArrayList();
-                foreach (IToolItems tools in this.tools)
+                ArrayList items = new ArrayList();
+                foreach (IToolItems group in tools)
                 {
-                    if (tls.Count != 0 && tools.Count != 0) tls.Add(new SeparatorToolItem());
-                    tls.AddRange(tools);
+                    if (items.Count != 0 && group.Count != 0) items.Add(new SeparatorToolItem());
+                    items.AddRange(group);
                 }
-                return new ToolItems((IToolItem[])tls.ToArray(typeof(IToolItem)));
+                return new ToolItems((IToolItem[])items.ToArray(typeof(IToolItem)));
             }
         }
     }

@@ -67,8 +67,8 @@ namespace PrilaNo.Gui.Internal
                 {
                     // The button is a square of line height at the right edge, for example 21x21
                     // for a 15 px font.
-                    int oldheight = this.UsefulHeight;
-                    return new Rectangle(box.Width - oldheight, this.HeightDisp, oldheight, oldheight);
+                    int height = this.UsefulHeight;
+                    return new Rectangle(box.Width - height, this.HeightDisp, height, height);
                 }
                 return new Rectangle (0, 0, 0, 0);
             }
@@ -103,14 +103,14 @@ namespace PrilaNo.Gui.Internal
         {
             get
             {
-                int logic = 0;
+                int gap = 0;
                 if (this.IsPaintValue)
                 {
                     // A 4 px gap separates the preview from the text only when there is a preview.
-                    logic = 4;
+                    gap = 4;
                 }
                 Rectangle r = this.RegionForOutValue;
-                return new Rectangle(r.X + this.RegionForPaintValue.Width + logic, this.RegionForOutValue.Y, this.RegionForOutValue.Width - this.RegionForPaintValue.Width - logic, this.RegionForOutValue.Height);
+                return new Rectangle(r.X + this.RegionForPaintValue.Width + gap, this.RegionForOutValue.Y, this.RegionForOutValue.Width - this.RegionForPaintValue.Width - gap, this.RegionForOutValue.Height);
             }
         }
 

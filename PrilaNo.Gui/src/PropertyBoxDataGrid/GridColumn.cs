@@ -12,20 +12,20 @@ namespace PrilaNo.Gui.PropertyBoxDataGrid
     internal class GridColumn : IDisposable
     {
         private Label header = new Label ();
-        private string h;
+        private string headerText;
         public int HeaderHeight;
         public int Width;
         private Splitter split = new Splitter();
 
-        public GridColumn (PropertyDescriptor pDescr, int width, int headerHeight, ToolTip tip)
+        public GridColumn (PropertyDescriptor descriptor, int width, int headerHeight, ToolTip tip)
         {
             // Set the header properties
 			header.Width = width;
             header.Height = headerHeight;
             // The header shows the descriptor's display name, and its description becomes the
             // header tooltip.
-            h = pDescr.DisplayName;
-            header.Text = h;
+            headerText = descriptor.DisplayName;
+            header.Text = headerText;
             header.TextAlign = ContentAlignment.MiddleCenter;
 
             // Left docking lets several headers line up side by side in one parent.
@@ -34,10 +34,8 @@ namespace PrilaNo.Gui.PropertyBoxDataGrid
             this.Width = width;
             this.HeaderHeight = headerHeight;
 
-            Width = width;
-
             split.BorderStyle = System.Windows.Forms.BorderStyle.None;
-            tip.SetToolTip (header, pDescr.Description);
+            tip.SetToolTip (header, descriptor.Description);
         }
 
         public void Dispose ()
