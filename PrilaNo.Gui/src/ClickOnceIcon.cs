@@ -20,7 +20,7 @@ namespace PrilaNo.Gui
 		/// Next time the applied-update reminder may pop up; null until an applied update is first
 		/// seen.
 		/// </summary>
-		DateTime? DownloadedUpdateTime = null;
+		DateTime? nextReminderTime = null;
 
 		ContextMenuStrip contextMenu;
 		ToolTip tooltip = new ToolTip();
@@ -102,14 +102,14 @@ namespace PrilaNo.Gui
 						statusLabel.ToolTipText = "ClickOnce обновление завершено. Пожалуйста, перезагрузите программу.";
 						statusLabel.Image = Properties.Resources.warn.ToBitmap();
 
-						if (!DownloadedUpdateTime.HasValue)
+						if (!nextReminderTime.HasValue)
 						{
-							DownloadedUpdateTime = DateTime.Now;
+							nextReminderTime = DateTime.Now;
 						}
 
 						// The reminder pops up at most hourly while the form is active, otherwise
 						// it is retried in 5 seconds until the form is active.
-						if (DateTime.Now >= DownloadedUpdateTime)
+						if (DateTime.Now >= nextReminderTime)
 						{
 							// The popup is shown only if the label's form is the active one, so it
 							// does not appear over other windows.
@@ -120,11 +120,11 @@ namespace PrilaNo.Gui
 									statusLabel.Bounds.Left, 
 									statusLabel.Bounds.Bottom,
 									(int)TimeSpan.FromSeconds(10).TotalMilliseconds);
-								DownloadedUpdateTime = DateTime.Now.Add(TimeSpan.FromHours(1));
+								nextReminderTime = DateTime.Now.Add(TimeSpan.FromHours(1));
 							}
 							else
 							{
-								DownloadedUpdateTime = DateTime.Now.Add(TimeSpan.FromSeconds(5));
+								nextReminderTime = DateTime.Now.Add(TimeSpan.FromSeconds(5));
 							}
 						}
 					}

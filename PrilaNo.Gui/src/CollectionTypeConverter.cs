@@ -36,10 +36,10 @@ namespace PrilaNo.Gui
 				IList list = (IList)value;
 				for(int i = 0; i < list.Count; i++)
 				{
-					Type t = typeof(object);
+					Type elementType = typeof(object);
 					if (list[i]!=null)
-						t = list[i].GetType();
-					props.Add(new CollectionPropertyDescriptor(value.GetType(), t, i));
+						elementType = list[i].GetType();
+					props.Add(new CollectionPropertyDescriptor(value.GetType(), elementType, i));
 				}
 			}
 			return new PropertyDescriptorCollection(props.ToArray(), true);

@@ -24,17 +24,17 @@ public abstract class SimplePropertyDescriptor : PropertyDescriptor
 	/// </summary>
 	public override bool CanResetValue(object component)
 	{
-		DefaultValueAttribute a = (DefaultValueAttribute)Attributes[typeof(DefaultValueAttribute)];
-		if (a==null)
+		DefaultValueAttribute defaultValue = (DefaultValueAttribute)Attributes[typeof(DefaultValueAttribute)];
+		if (defaultValue==null)
 			return false;
-		return !object.Equals(a.Value, GetValue(component));
+		return !object.Equals(defaultValue.Value, GetValue(component));
 	}
 
 	public override void ResetValue(object component)
 	{
-		DefaultValueAttribute a = (DefaultValueAttribute) Attributes[typeof(DefaultValueAttribute)];
-		if (a!=null) 
-			SetValue(component, a.Value);
+		DefaultValueAttribute defaultValue = (DefaultValueAttribute) Attributes[typeof(DefaultValueAttribute)];
+		if (defaultValue!=null) 
+			SetValue(component, defaultValue.Value);
 	}
 
 	/// <summary>
